@@ -44,6 +44,15 @@ public class Launch : MonoBehaviour
         if (gameObject.GetComponent<ResourcesManager>() == null)
             gameObject.AddComponent<ResourcesManager>();
 
+        if (gameObject.GetComponent<GameManager>() == null)
+            gameObject.AddComponent<GameManager>();
+
+        if (gameObject.GetComponent<SoundManager>() == null)
+            gameObject.AddComponent<SoundManager>();
+
+        if (gameObject.GetComponent<DevicesInfoInterface>() == null)
+            gameObject.AddComponent<DevicesInfoInterface>();
+
 
         Localization.Init();
         Levels.Init();

@@ -49,8 +49,8 @@ public class Level10 : LevelBase
     }
 
     void OnClickComment() {
-        if (ZenrilinSDK.switchState("showMarket")) {
-            ZenrilinSDK.gotoMarket();
+        if (ZeusSDK.switchState("showMarket")) {
+            ZeusSDK.gotoMarket();
         } else {
             Victory();
         }

@@ -1,0 +1,12 @@
+public delegate void GameEventHandler(params object[] args);
+
+public enum eEventName
+{
+    ShowGameTip,
+    RestartGame,
+    Defeat,
+    StartLevel,
+    RollBack,
+    RewardAdsClosed,
+    EarnedMoney,
+}

@@ -1,0 +1,230 @@
+// Stand-in for the Unity player's host: the one class that the example and the tests drive the game with.
+// It advances frames, delivers pointer events and device input, finds objects and resets the world.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        public const float FrameTime = 1f / 60f;
+        public static readonly List<string> Log = new List<string>();
+        public static bool Quit;
+        public static string SavePath = Path.Combine(Path.GetTempPath(), "brain-teaser-prefs.json");
+
+        static GameObject s_Pressed, s_Dragged;
+        static Vector2 s_Last;
+
+        // A new start of the player: the world, the game's static state and the devices are reset;
+        // the saved PlayerPrefs are read back unless keepSaves is false.
+        public static void Reset(bool keepSaves = false)
+        {
+            Engine.Clear();
+            if (!keepSaves && File.Exists(SavePath)) File.Delete(SavePath);
+            PlayerPrefs.Load();
+            Resources.Clear();
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                if (asm.GetName().Name == "Assembly-CSharp") ResetStatics(asm);
+            Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
+            Time.timeScale = 1;
+            Time.frameCount = 0;
+            Input.EndFrame();
+            Input.mousePosition = Vector3.zero;
+            Input.touchCount = 0;
+            Input.s_Held = new bool[3];
+            Input.acceleration = new Vector3(0, -1, 0);
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Application.systemLanguage = SystemLanguage.English;
+            SystemInfo.batteryStatus = BatteryStatus.Discharging;
+            Microphone.Reset();
+            android.provider.Settings.System.s_Values.Clear();
+            com.valribex.sports.AresAdInterface.Reset();
+            Log.Clear();
+            Quit = false;
+            s_Pressed = s_Dragged = null;
+        }
+
+        static void ResetStatics(Assembly asm)
+        {
+            foreach (var type in asm.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition) continue;
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+            }
+        }
+
+        // Runs one frame of dt seconds of game time.
+        public static void Step(float dt = FrameTime)
+        {
+            Time.unscaledDeltaTime = dt;
+            Time.deltaTime = dt * Time.timeScale;
+            Time.time += Time.deltaTime;
+            Time.realtimeSinceStartup += dt;
+            Time.frameCount++;
+            Microphone.Record(dt);
+            Engine.Frame();
+            Input.EndFrame();
+        }
+
+        public static void Wait(float seconds)
+        {
+            for (int i = 0, n = Mathf.RoundToInt(seconds / FrameTime); i < n && !Quit; i++) Step();
+        }
+
+        // The object at PATH under the canvas (or a root object's path); "name[N]" is the N-th child of that name.
+        public static GameObject Find(string path)
+        {
+            foreach (var go in Engine.s_Objects.ToArray())
+            {
+                if (!go.IsAlive || go.transform.parent != null) continue;
+                var t = go.GetComponent<Canvas>() != null ? Walk(go.transform, path) : null;
+                if (t == null && (path == go.name || path.StartsWith(go.name + "/")))
+                    t = path == go.name ? go.transform : Walk(go.transform, path.Substring(go.name.Length + 1));
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        static Transform Walk(Transform t, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                int open = part.IndexOf('['), n = open < 0 ? 0 : int.Parse(part.Substring(open + 1, part.Length - open - 2));
+                var name = open < 0 ? part : part.Substring(0, open);
+                Transform next = null;
+                for (int i = 0; i < t.childCount && next == null; i++)
+                    if (t.GetChild(i).name == name && t.GetChild(i).IsAlive && n-- == 0) next = t.GetChild(i);
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+
+        static GameObject Need(string path)
+        {
+            var go = Find(path);
+            if (go == null) throw new ArgumentException("no object at " + path);
+            return go;
+        }
+
+        static PointerEventData Event(GameObject target, Vector2 position, Vector2 delta)
+        {
+            return new PointerEventData(null)
+            {
+                position = position, delta = delta, pressPosition = s_Last,
+                pointerCurrentRaycast = new RaycastResult { gameObject = target },
+                pointerPress = s_Pressed, pointerDrag = s_Dragged, dragging = s_Dragged != null
+            };
+        }
+
+        static Vector2 Centre(GameObject go) { return go.transform.position; }
+
+        public static void Down(string path)
+        {
+            var go = Need(path);
+            s_Pressed = go;
+            s_Dragged = null;
+            s_Last = Centre(go);
+            Input.mousePosition = s_Last;
+            Input.touchCount = 1;
+            Input.s_Held[0] = Input.s_Down[0] = true;
+            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, Event(go, s_Last, Vector2.zero), (h, d) => h.OnPointerDown((PointerEventData)d));
+            Step();
+        }
+
+        // Moves the pressed pointer through screen points: begin-drag on the first, a drag event each.
+        public static void Move(string path, params Vector2[] points)
+        {
+            var go = Need(path);
+            if (s_Pressed == null) { s_Pressed = go; s_Last = Centre(go); }
+            foreach (var p in points)
+            {
+                var delta = p - s_Last;
+                s_Last = p;
+                Input.mousePosition = p;
+                if (s_Dragged == null)
+                {
+                    s_Dragged = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? go;
+                    ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(go, Event(go, p, delta), (h, d) => h.OnBeginDrag((PointerEventData)d));
+                }
+                ExecuteEvents.ExecuteHierarchy<IDragHandler>(s_Dragged, Event(go, p, delta), (h, d) => h.OnDrag((PointerEventData)d));
+                Step();
+            }
+        }
+
+        // Releases the pointer: end-drag if dragged, pointer up, and a click only if not dragged.
+        public static void Up(string path)
+        {
+            var go = Need(path);
+            var pressed = s_Pressed ?? go;
+            var data = Event(go, s_Pressed == null ? Centre(go) : s_Last, Vector2.zero);
+            if (s_Dragged != null)
+                ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(s_Dragged, data, (h, d) => h.OnEndDrag((PointerEventData)d));
+            ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(pressed, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+            if (s_Dragged == null)
+                ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(pressed, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            s_Pressed = s_Dragged = null;
+            Input.s_Held[0] = false;
+            Input.s_Up[0] = true;
+            Input.touchCount = 0;
+            Step();
+        }
+
+        public static void Click(string path) { Down(path); Up(path); }
+
+        public static void Drag(string path, params Vector2[] points) { Down(path); Move(path, points); Up(path); }
+
+        public static void Enter(string path)
+        {
+            var go = Need(path);
+            ExecuteEvents.ExecuteHierarchy<IPointerEnterHandler>(go, Event(go, s_Last, Vector2.zero), (h, d) => h.OnPointerEnter((PointerEventData)d));
+            Step();
+        }
+
+        // The mouse button held through the points, a frame each, then released.
+        public static void Mouse(params Vector2[] points)
+        {
+            for (int i = 0; i < points.Length; i++)
+            {
+                Input.mousePosition = points[i];
+                Input.s_Held[0] = true;
+                Input.s_Down[0] = i == 0;
+                Step();
+            }
+            Input.s_Held[0] = false;
+            Input.s_Up[0] = true;
+            Step();
+        }
+
+        public static void Tilt(float x, float y, float z) { Input.acceleration = new Vector3(x, y, z); Step(); }
+
+        public static void Turn(DeviceOrientation orientation) { Input.deviceOrientation = orientation; Step(); }
+
+        public static void Mic(float level) { Microphone.s_Level = level; Step(); }
+
+        public static void Battery(BatteryStatus status) { SystemInfo.batteryStatus = status; Step(); }
+
+        public static void Brightness(int value) { android.provider.Settings.System.s_Values["screen_brightness"] = value; Step(); }
+
+        public static void Network(NetworkReachability reachability) { Application.internetReachability = reachability; }
+
+        public static void Language(SystemLanguage language) { Application.systemLanguage = language; }
+
+        public static void Key(KeyCode key) { Input.s_KeysUp.Add(key); Step(); }
+
+        // The player leaves the game for some seconds of real time and comes back.
+        public static void Leave(float seconds)
+        {
+            foreach (var go in Engine.s_Objects.ToArray()) go.SendMessage("OnApplicationPause", true);
+            Time.realtimeSinceStartup += seconds;
+            foreach (var go in Engine.s_Objects.ToArray()) go.SendMessage("OnApplicationPause", false);
+            Step();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Boots the game the way the example does, on a fresh world and save file.
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Host.SavePath = Path.Combine(Path.GetTempPath(), "brain-teaser-tests.json");
+        Boot(false);
+    }
+
+    protected static void Boot(bool keepSaves)
+    {
+        Host.Reset(keepSaves);
+        new GameObject("Launch").AddComponent<Launch>();
+        Host.Step();
+    }
+
+    protected static bool Opened(string path) { return Host.Find(path) != null && Host.Find(path).activeInHierarchy; }
+
+    protected static void NoErrors() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("error")); }
+}
