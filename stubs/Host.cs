@@ -48,14 +48,23 @@ namespace UnityEngine
             s_Pressed = s_Dragged = null;
         }
 
+        static readonly Dictionary<FieldInfo, object> s_Initial = new Dictionary<FieldInfo, object>();
+
+        // The game's static fields go back to the values their initializers first gave them; an object
+        // is made anew from its type.
         static void ResetStatics(Assembly asm)
         {
             foreach (var type in asm.GetTypes())
             {
                 if (type.IsGenericTypeDefinition) continue;
                 foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+                {
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    if (!s_Initial.TryGetValue(f, out var v)) s_Initial[f] = v = f.GetValue(null);
+                    if (v != null && !(v is string) && !v.GetType().IsValueType && !(v is Delegate))
+                        v = Activator.CreateInstance(v.GetType(), true);
+                    f.SetValue(null, v);
+                }
             }
         }
 
