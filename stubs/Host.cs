@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.EventSystems;
 
@@ -16,6 +17,7 @@ namespace UnityEngine
         public static string SavePath = Path.Combine(Path.GetTempPath(), "brain-teaser-prefs.json");
 
         static GameObject s_Pressed, s_Dragged;
+        static readonly List<GameObject> s_Hovered = new List<GameObject>();
         static Vector2 s_Last;
 
         // A new start of the player: the world, the game's static state and the devices are reset;
@@ -46,6 +48,7 @@ namespace UnityEngine
             Log.Clear();
             Quit = false;
             s_Pressed = s_Dragged = null;
+            s_Hovered.Clear();
         }
 
         static readonly Dictionary<FieldInfo, object> s_Initial = new Dictionary<FieldInfo, object>();
@@ -134,6 +137,38 @@ namespace UnityEngine
 
         static Vector2 Centre(GameObject go) { return go.transform.position; }
 
+        // The topmost raycast target under a screen point, as the event system's raycaster finds it.
+        static GameObject Raycast(Vector2 p)
+        {
+            GameObject hit = null;
+            foreach (var root in Engine.s_Objects.ToArray())
+            {
+                if (!root.IsAlive || root.transform.parent != null || root.GetComponent<Canvas>() == null) continue;
+                foreach (var t in Engine.Walk(root.transform))
+                {
+                    var g = t.GetComponent<UI.Graphic>();
+                    if (g != null && g.raycastTarget && g.isActiveAndEnabled && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, p))
+                        hit = t.gameObject;
+                }
+            }
+            return hit;
+        }
+
+        // The pointer at p: exit events for the objects it left, enter events for those it entered.
+        static void Hover(Vector2 p)
+        {
+            var now = new List<GameObject>();
+            for (var t = Raycast(p)?.transform; t != null; t = t.parent) now.Add(t.gameObject);
+            foreach (var go in s_Hovered)
+                if (!now.Contains(go) && go != null)
+                    foreach (var h in go.m_Components.OfType<IPointerExitHandler>().ToArray()) h.OnPointerExit(Event(go, p, Vector2.zero));
+            foreach (var go in now)
+                if (!s_Hovered.Contains(go))
+                    foreach (var h in go.m_Components.OfType<IPointerEnterHandler>().ToArray()) h.OnPointerEnter(Event(go, p, Vector2.zero));
+            s_Hovered.Clear();
+            s_Hovered.AddRange(now);
+        }
+
         public static void Down(string path)
         {
             var go = Need(path);
@@ -143,6 +178,7 @@ namespace UnityEngine
             Input.mousePosition = s_Last;
             Input.touchCount = 1;
             Input.s_Held[0] = Input.s_Down[0] = true;
+            Hover(s_Last);
             ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, Event(go, s_Last, Vector2.zero), (h, d) => h.OnPointerDown((PointerEventData)d));
             Step();
         }
@@ -157,6 +193,7 @@ namespace UnityEngine
                 var delta = p - s_Last;
                 s_Last = p;
                 Input.mousePosition = p;
+                Hover(p);
                 if (s_Dragged == null)
                 {
                     s_Dragged = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? go;
@@ -188,13 +225,6 @@ namespace UnityEngine
         public static void Click(string path) { Down(path); Up(path); }
 
         public static void Drag(string path, params Vector2[] points) { Down(path); Move(path, points); Up(path); }
-
-        public static void Enter(string path)
-        {
-            var go = Need(path);
-            ExecuteEvents.ExecuteHierarchy<IPointerEnterHandler>(go, Event(go, s_Last, Vector2.zero), (h, d) => h.OnPointerEnter((PointerEventData)d));
-            Step();
-        }
 
         // The mouse button held through the points, a frame each, then released.
         public static void Mouse(params Vector2[] points)

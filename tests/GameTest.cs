@@ -27,9 +27,30 @@ public abstract class GameTest
 
     protected static void Play(int level)
     {
+        UIManager.ins.Close<UI_LevelSuccess>();
         GameManager.Instance.LoadLevel(level);
         Host.Step();
     }
+
+    // A point of the level (its centre is the screen's) in screen pixels.
+    protected static Vector2 P(float x, float y) { return new Vector2(360 + x, 640 + y); }
+
+    // After the mark's 1.3 s: the level saved as won and the success screen, or the defeat screen.
+    protected static void Passed(int level)
+    {
+        Host.Wait(1.5f);
+        Assert.Equal(ELevelState.victory, SaveLoadManager.getLevelState(level));
+        Assert.True(Opened("UI_LevelSuccess"));
+    }
+
+    protected static void Failed()
+    {
+        Host.Wait(1.4f);
+        Assert.True(Opened("UI_Defeat"));
+        Assert.False(Opened("UI_LevelSuccess"));
+    }
+
+    protected static void Retry() { Host.Click("UI_Defeat/root/btns/btn_sure"); }
 
     protected static string Text(string path) { return Host.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
 

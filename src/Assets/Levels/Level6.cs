@@ -94,5 +94,6 @@ public class Level6 : LevelBase
         flag.anchoredPosition = new Vector2(flag_base_pos.x, flag_base_pos.y);
         holeImage.color = new Color(1f, 1f, 1f, 0f);
         currentDragCount = BaseDragCount;
+        isFirstDone = false;
     }
 }

@@ -48,7 +48,7 @@ public class Level8 : LevelBase
         EventTriggerListener.Get(cloud.gameObject).onEndDrag.AddListener((data) => { OnEndDragCloud(data, cloud); });
 
         rain1_start_pos = new Vector2(rain1.anchoredPosition.x, rain1.anchoredPosition.y);
-        rain2_start_pos = new Vector2(rain2.anchoredPosition.x, rain3.anchoredPosition.y);
+        rain2_start_pos = new Vector2(rain2.anchoredPosition.x, rain2.anchoredPosition.y);
         rain3_start_pos = new Vector2(rain3.anchoredPosition.x, rain3.anchoredPosition.y);
 
         base.Start();

@@ -191,6 +191,7 @@ public class Level9 : LevelBase
     {
         base.Restart();
         is_player_show_face = false;
+        is_first_step_done = false;
         is_copy1_show_face = false;
         is_copy2_show_face = false;
         is_copy3_show_face = false;

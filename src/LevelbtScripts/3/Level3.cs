@@ -197,6 +197,7 @@ public class Level3 : LevelBase
     {
         is_in_playing_state = false;
         isBarReady = false;
+        step1_end = false;
         base.Restart();
         isMoveText5 = false;
         player.anchoredPosition = m_originalPlayerPos;
