@@ -16,9 +16,8 @@ namespace UnityEngine
         public static bool Quit;
         public static string SavePath = Path.Combine(Path.GetTempPath(), "brain-teaser-prefs.json");
 
-        static GameObject s_Pressed, s_Dragged;
+        static readonly List<Pointer> s_Pointers = new List<Pointer>();
         static readonly List<GameObject> s_Hovered = new List<GameObject>();
-        static Vector2 s_Last;
 
         // A new start of the player: the world, the game's static state and the devices are reset;
         // the saved PlayerPrefs are read back unless keepSaves is false.
@@ -47,7 +46,7 @@ namespace UnityEngine
             com.valribex.sports.AresAdInterface.Reset();
             Log.Clear();
             Quit = false;
-            s_Pressed = s_Dragged = null;
+            s_Pointers.Clear();
             s_Hovered.Clear();
         }
 
@@ -125,14 +124,30 @@ namespace UnityEngine
             return go;
         }
 
-        static PointerEventData Event(GameObject target, Vector2 position, Vector2 delta)
+        // A finger on the screen: the object it pressed, the one it drags and where it is.
+        class Pointer { public int id; public GameObject pressed, dragged; public Vector2 last; }
+
+        static PointerEventData Event(Pointer ptr, GameObject target, Vector2 position, Vector2 delta)
         {
             return new PointerEventData(null)
             {
-                position = position, delta = delta, pressPosition = s_Last,
+                position = position, delta = delta, pressPosition = ptr.last, pointerId = ptr.id,
                 pointerCurrentRaycast = new RaycastResult { gameObject = target },
-                pointerPress = s_Pressed, pointerDrag = s_Dragged, dragging = s_Dragged != null
+                pointerPress = ptr.pressed, pointerDrag = ptr.dragged, dragging = ptr.dragged != null
             };
+        }
+
+        // The finger that pressed PATH (or a new one), as the object it names.
+        static Pointer Finger(GameObject go)
+        {
+            foreach (var ptr in s_Pointers)
+                if (go.transform.IsChildOf(ptr.pressed.transform) || ptr.pressed.transform.IsChildOf(go.transform)) return ptr;
+            int id = 0;
+            while (s_Pointers.Exists(x => x.id == id)) id++;
+            var finger = new Pointer { id = id, pressed = go, last = Centre(go) };
+            s_Pointers.Add(finger);
+            Input.touchCount = s_Pointers.Count;
+            return finger;
         }
 
         static Vector2 Centre(GameObject go) { return go.transform.position; }
@@ -155,16 +170,16 @@ namespace UnityEngine
         }
 
         // The pointer at p: exit events for the objects it left, enter events for those it entered.
-        static void Hover(Vector2 p)
+        static void Hover(Pointer ptr, Vector2 p)
         {
             var now = new List<GameObject>();
             for (var t = Raycast(p)?.transform; t != null; t = t.parent) now.Add(t.gameObject);
             foreach (var go in s_Hovered)
                 if (!now.Contains(go) && go != null)
-                    foreach (var h in go.m_Components.OfType<IPointerExitHandler>().ToArray()) h.OnPointerExit(Event(go, p, Vector2.zero));
+                    foreach (var h in go.m_Components.OfType<IPointerExitHandler>().ToArray()) h.OnPointerExit(Event(ptr, go, p, Vector2.zero));
             foreach (var go in now)
                 if (!s_Hovered.Contains(go))
-                    foreach (var h in go.m_Components.OfType<IPointerEnterHandler>().ToArray()) h.OnPointerEnter(Event(go, p, Vector2.zero));
+                    foreach (var h in go.m_Components.OfType<IPointerEnterHandler>().ToArray()) h.OnPointerEnter(Event(ptr, go, p, Vector2.zero));
             s_Hovered.Clear();
             s_Hovered.AddRange(now);
         }
@@ -172,53 +187,50 @@ namespace UnityEngine
         public static void Down(string path)
         {
             var go = Need(path);
-            s_Pressed = go;
-            s_Dragged = null;
-            s_Last = Centre(go);
-            Input.mousePosition = s_Last;
-            Input.touchCount = 1;
+            var ptr = Finger(go);
+            Input.mousePosition = ptr.last;
             Input.s_Held[0] = Input.s_Down[0] = true;
-            Hover(s_Last);
-            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, Event(go, s_Last, Vector2.zero), (h, d) => h.OnPointerDown((PointerEventData)d));
+            Hover(ptr, ptr.last);
+            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, Event(ptr, go, ptr.last, Vector2.zero), (h, d) => h.OnPointerDown((PointerEventData)d));
             Step();
         }
 
-        // Moves the pressed pointer through screen points: begin-drag on the first, a drag event each.
+        // Moves the finger on PATH through screen points: begin-drag on the first, a drag event each.
         public static void Move(string path, params Vector2[] points)
         {
             var go = Need(path);
-            if (s_Pressed == null) { s_Pressed = go; s_Last = Centre(go); }
+            var ptr = Finger(go);
             foreach (var p in points)
             {
-                var delta = p - s_Last;
-                s_Last = p;
+                var delta = p - ptr.last;
+                ptr.last = p;
                 Input.mousePosition = p;
-                Hover(p);
-                if (s_Dragged == null)
+                Hover(ptr, p);
+                if (ptr.dragged == null)
                 {
-                    s_Dragged = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? go;
-                    ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(go, Event(go, p, delta), (h, d) => h.OnBeginDrag((PointerEventData)d));
+                    ptr.dragged = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? go;
+                    ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(go, Event(ptr, go, p, delta), (h, d) => h.OnBeginDrag((PointerEventData)d));
                 }
-                ExecuteEvents.ExecuteHierarchy<IDragHandler>(s_Dragged, Event(go, p, delta), (h, d) => h.OnDrag((PointerEventData)d));
+                ExecuteEvents.ExecuteHierarchy<IDragHandler>(ptr.dragged, Event(ptr, go, p, delta), (h, d) => h.OnDrag((PointerEventData)d));
                 Step();
             }
         }
 
-        // Releases the pointer: end-drag if dragged, pointer up, and a click only if not dragged.
+        // Lifts the finger on PATH: end-drag if dragged, pointer up, and a click only if not dragged.
         public static void Up(string path)
         {
             var go = Need(path);
-            var pressed = s_Pressed ?? go;
-            var data = Event(go, s_Pressed == null ? Centre(go) : s_Last, Vector2.zero);
-            if (s_Dragged != null)
-                ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(s_Dragged, data, (h, d) => h.OnEndDrag((PointerEventData)d));
-            ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(pressed, data, (h, d) => h.OnPointerUp((PointerEventData)d));
-            if (s_Dragged == null)
-                ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(pressed, data, (h, d) => h.OnPointerClick((PointerEventData)d));
-            s_Pressed = s_Dragged = null;
-            Input.s_Held[0] = false;
+            var ptr = Finger(go);
+            var data = Event(ptr, go, ptr.last, Vector2.zero);
+            if (ptr.dragged != null)
+                ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(ptr.dragged, data, (h, d) => h.OnEndDrag((PointerEventData)d));
+            ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(ptr.pressed, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+            if (ptr.dragged == null)
+                ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(ptr.pressed, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            s_Pointers.Remove(ptr);
+            Input.touchCount = s_Pointers.Count;
+            Input.s_Held[0] = s_Pointers.Count > 0;
             Input.s_Up[0] = true;
-            Input.touchCount = 0;
             Step();
         }
 

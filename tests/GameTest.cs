@@ -50,6 +50,23 @@ public abstract class GameTest
         Assert.False(Opened("UI_LevelSuccess"));
     }
 
+    // Four frames of the accelerometer jumping (a shake).
+    protected static void Shake()
+    {
+        Host.Tilt(1, -1, 0);
+        Host.Tilt(1, 0, 0);
+        Host.Tilt(1, 0, 1);
+        Host.Tilt(2, 0, 1);
+    }
+
+    // A rub: the finger on PATH goes back and forth n times around a point.
+    protected static Vector2[] Rub(Vector2 at, int n)
+    {
+        var points = new Vector2[n];
+        for (int i = 0; i < n; i++) points[i] = at + new Vector2(i % 2 == 0 ? 20 : -20, 0);
+        return points;
+    }
+
     protected static void Retry() { Host.Click("UI_Defeat/root/btns/btn_sure"); }
 
     protected static string Text(string path) { return Host.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
