@@ -41,6 +41,7 @@ public abstract class GameTest
         Host.Wait(1.5f);
         Assert.Equal(ELevelState.victory, SaveLoadManager.getLevelState(level));
         Assert.True(Opened("UI_LevelSuccess"));
+        NoErrors();
     }
 
     protected static void Failed()
