@@ -35,6 +35,7 @@ public class Level45 : LevelBase
         public void Reset()
         {
             rect.anchoredPosition = org;
+            isCanMove = true;
         }
     }
 

@@ -114,7 +114,7 @@ public class Level49 : LevelBase
         isError = false;
         isLeft1 = false;
         isRight = false;
-        isError = false;
+        isLeft2 = false;
         img_ball.sprite = ResourcesManager.Instance.Load<Sprite>("Artwork/ui/ui_wangqiu");
         img_ball.SetNativeSize();
     }
