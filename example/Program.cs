@@ -65,8 +65,8 @@ static class Program
         var canvas = Host.Find("Canvas");
         var open = new List<string>();
         if (canvas != null)
-            foreach (Transform t in canvas.transform)
-                if (t.gameObject.activeSelf) open.Add(t.name);
+            for (int i = 0; i < canvas.transform.childCount; i++)
+                if (canvas.transform.GetChild(i).gameObject.activeSelf) open.Add(canvas.transform.GetChild(i).name);
         Console.WriteLine("  views: " + string.Join(", ", open.Where(n => !n.StartsWith("LevelPrefab"))));
         Console.WriteLine("  level: " + (open.FirstOrDefault(n => n.StartsWith("LevelPrefab")) ?? "-"));
         for (; s_Logged < Host.Log.Count; s_Logged++) Console.WriteLine("  " + Host.Log[s_Logged]);

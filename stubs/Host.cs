@@ -31,7 +31,6 @@ namespace UnityEngine
                 if (asm.GetName().Name == "Assembly-CSharp") ResetStatics(asm);
             Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
             Time.timeScale = 1;
-            Time.frameCount = 0;
             Input.EndFrame();
             Input.mousePosition = Vector3.zero;
             Input.touchCount = 0;
@@ -73,11 +72,9 @@ namespace UnityEngine
         // Runs one frame of dt seconds of game time.
         public static void Step(float dt = FrameTime)
         {
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
-            Time.frameCount++;
             Microphone.Record(dt);
             Engine.Frame();
             Input.EndFrame();
@@ -125,13 +122,13 @@ namespace UnityEngine
         }
 
         // A finger on the screen: the object it pressed, the one it drags and where it is.
-        class Pointer { public int id; public GameObject pressed, dragged; public Vector2 last; }
+        class Pointer { public GameObject pressed, dragged; public Vector2 last; }
 
         static PointerEventData Event(Pointer ptr, GameObject target, Vector2 position, Vector2 delta)
         {
             return new PointerEventData(null)
             {
-                position = position, delta = delta, pressPosition = ptr.last, pointerId = ptr.id,
+                position = position, delta = delta,
                 pointerCurrentRaycast = new RaycastResult { gameObject = target },
                 pointerPress = ptr.pressed, pointerDrag = ptr.dragged, dragging = ptr.dragged != null
             };
@@ -142,9 +139,7 @@ namespace UnityEngine
         {
             foreach (var ptr in s_Pointers)
                 if (go.transform.IsChildOf(ptr.pressed.transform) || ptr.pressed.transform.IsChildOf(go.transform)) return ptr;
-            int id = 0;
-            while (s_Pointers.Exists(x => x.id == id)) id++;
-            var finger = new Pointer { id = id, pressed = go, last = Centre(go) };
+            var finger = new Pointer { pressed = go, last = Centre(go) };
             s_Pointers.Add(finger);
             Input.touchCount = s_Pointers.Count;
             return finger;
@@ -269,12 +264,18 @@ namespace UnityEngine
 
         public static void Key(KeyCode key) { Input.s_KeysUp.Add(key); Step(); }
 
+        static void Pause(bool pause)
+        {
+            foreach (var go in Engine.s_Objects.ToArray())
+                foreach (var c in go.m_Components.ToArray()) Engine.Send(c, "OnApplicationPause", new object[] { pause });
+        }
+
         // The player leaves the game for some seconds of real time and comes back.
         public static void Leave(float seconds)
         {
-            foreach (var go in Engine.s_Objects.ToArray()) go.SendMessage("OnApplicationPause", true);
+            Pause(true);
             Time.realtimeSinceStartup += seconds;
-            foreach (var go in Engine.s_Objects.ToArray()) go.SendMessage("OnApplicationPause", false);
+            Pause(false);
             Step();
         }
     }

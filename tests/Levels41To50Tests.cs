@@ -38,7 +38,7 @@ public class Levels41To50Tests : GameTest
         Failed();
         Retry();
         Shake();
-        Assert.Equal(345f, Host.Find("LevelPrefab42/tiaoban").transform.localEulerAngles.z, 1);
+        Assert.Equal(345f, Host.Find("LevelPrefab42/tiaoban").transform.rotation.eulerAngles.z, 1);
         Host.Click("LevelPrefab42/tiaoban/player");
         Host.Wait(1f);
         Passed(42);

@@ -11,8 +11,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-
         public virtual void SetNativeSize() { }
     }
 
@@ -37,8 +35,6 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
-
         public Image image { get { return GetComponent<Image>(); } }
     }
 
@@ -50,28 +46,14 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
+            if (isActiveAndEnabled) onClick.Invoke();
         }
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_Value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Mathf.Clamp01(value);
-                if (v == m_Value) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
     }
 }

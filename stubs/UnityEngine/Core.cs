@@ -9,12 +9,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get { return deltaTime; } }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Screen
@@ -71,7 +68,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("error", message); }
         public static void LogFormat(string format, params object[] args) { Write("log", string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { Write("warning", string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("error", string.Format(format, args)); }
     }
 
     public static class PlayerPrefs
@@ -82,7 +78,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { s_Values[key] = value.ToString(); }
         public static string GetString(string key, string defaultValue = "") { return s_Values.TryGetValue(key, out var v) ? v : defaultValue; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
 
         public static void Save()
         {
@@ -126,10 +121,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         internal float[] m_Samples = new float[0];
-
-        public int samples { get { return m_Samples.Length; } }
-
-        public float length { get { return 0f; } }
 
         public bool GetData(float[] data, int offsetSamples)
         {
@@ -186,8 +177,6 @@ namespace UnityEngine
         }
 
         public static void End(string deviceName) { s_Clip = null; }
-
-        public static bool IsRecording(string deviceName) { return s_Clip != null; }
 
         public static int GetPosition(string deviceName) { return s_Clip == null ? 0 : (int)s_Position; }
 

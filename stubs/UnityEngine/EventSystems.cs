@@ -1,10 +1,7 @@
 // Stand-in for the Unity engine: the event system's pointer events, handler interfaces and EventTrigger.
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; internal set; }
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public class BaseEventData
     {
@@ -27,14 +24,10 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int pointerId { get; set; }
         public GameObject pointerDrag { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
         public bool dragging { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public Camera enterEventCamera { get { return null; } }
     }
 

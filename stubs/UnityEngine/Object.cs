@@ -110,16 +110,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-
-        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour) Engine.Send(c, methodName, value == null ? null : new[] { value });
-        }
-
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.s_Objects.ToArray())
@@ -148,16 +138,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 
-        public T GetComponentInChildren<T>()
-        {
-            foreach (var t in Engine.Walk(transform))
-            {
-                var c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
-
         public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent)
@@ -167,8 +147,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -246,8 +224,6 @@ namespace UnityEngine
             foreach (var co in Engine.s_Coroutines)
                 if (ReferenceEquals(co.m_Owner, this)) co.m_Done = true;
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

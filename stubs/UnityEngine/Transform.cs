@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: the transform hierarchy and the UI canvas geometry
 // (720 x 1280 screen, canvas scale 1, world units = screen pixels, anchors and pivots centred).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] internal Vector3 m_LocalPosition;
         [SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -18,8 +17,6 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
 
         public Transform GetChild(int index) { return m_Children[index]; }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -72,15 +69,11 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
@@ -106,12 +99,6 @@ namespace UnityEngine
             var s = lossyScale;
             return new Vector3(v.x / s.x, v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-
-        public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
-
-        public void Rotate(float x, float y, float z) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(x, y, z); }
-
-        public void Translate(Vector3 v) { position = position + v; }
     }
 
     public class RectTransform : Transform
@@ -124,13 +111,9 @@ namespace UnityEngine
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
         public Rect rect { get { return new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y); } }
-
-        public Vector2 pivot { get { return new Vector2(0.5f, 0.5f); } }
 
         public Vector2 offsetMin
         {
@@ -157,15 +140,6 @@ namespace UnityEngine
             corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin, 0);
-            corners[1] = new Vector3(r.xMin, r.yMax, 0);
-            corners[2] = new Vector3(r.xMax, r.yMax, 0);
-            corners[3] = new Vector3(r.xMax, r.yMin, 0);
         }
     }
 
@@ -199,8 +173,6 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
