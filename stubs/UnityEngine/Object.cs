@@ -473,7 +473,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-            return t.IsSerializable && !t.IsGenericType;
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsGenericType;
         }
 
         static object CloneValue(object v, Dictionary<Object, Object> map)
