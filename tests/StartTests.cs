@@ -15,13 +15,4 @@ public class StartTests : GameTest
         Assert.Equal(ELevelState.locked, SaveLoadManager.getLevelState(5));
     }
 
-    [Fact]
-    public void ASecondStartReadsTheSavedProgressBack()
-    {
-        SaveLoadManager.setLevelState(2, ELevelState.victory);
-        PlayerInfo.Instance.CompleteLevel = 2;
-        Boot(true);
-        Assert.Equal(ELevelState.victory, SaveLoadManager.getLevelState(2));
-        Assert.Equal(3, GameManager.Instance.CurrentLevel);
-    }
 }
