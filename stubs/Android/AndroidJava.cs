@@ -13,19 +13,12 @@ namespace UnityEngine
 
         internal AndroidJavaObject(Type type, object instance) { m_Type = type; m_Instance = instance; }
 
-        public AndroidJavaObject(string className) : this(Resolve(className), null)
-        {
-            m_Instance = Activator.CreateInstance(m_Type);
-        }
-
-        static Type Resolve(string className)
+        protected static Type Resolve(string className)
         {
             var type = typeof(AndroidJavaObject).Assembly.GetType(className.Replace('$', '+'));
             if (type == null) throw new Exception("java.lang.ClassNotFoundException: " + className);
             return type;
         }
-
-        protected static Type ResolveClass(string className) { return Resolve(className); }
 
         object Run(string name, object[] args, bool isStatic)
         {
@@ -61,6 +54,6 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(ResolveClass(className), null) { }
+        public AndroidJavaClass(string className) : base(Resolve(className), null) { }
     }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
 
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
     }
 
     public class GameObject : Object
@@ -51,8 +50,6 @@ namespace UnityEngine
         internal bool m_Active = true;
         internal bool m_IsAsset;
         Transform m_Transform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false) { }
 
