@@ -179,9 +179,17 @@ namespace UnityEngine
             s_Hovered.AddRange(now);
         }
 
-        public static void Down(string path)
+        // A finger can only press what is on the screen.
+        static GameObject Shown(string path)
         {
             var go = Need(path);
+            if (!go.activeInHierarchy) throw new ArgumentException("not on the screen: " + path);
+            return go;
+        }
+
+        public static void Down(string path)
+        {
+            var go = Shown(path);
             var ptr = Finger(go);
             Input.mousePosition = ptr.last;
             Input.s_Held[0] = Input.s_Down[0] = true;
@@ -193,7 +201,7 @@ namespace UnityEngine
         // Moves the finger on PATH through screen points: begin-drag on the first, a drag event each.
         public static void Move(string path, params Vector2[] points)
         {
-            var go = Need(path);
+            var go = Shown(path);
             var ptr = Finger(go);
             foreach (var p in points)
             {
