@@ -12,7 +12,7 @@ public class Levels1To10Tests : GameTest
         Failed();
         Retry();
         Host.Drag("LevelPrefab1/torchmover", P(-250, 200), P(-250, 0), P(-250, -110));
-        Host.Drag("LevelPrefab1/player", P(0, -420), P(150, -420));
+        Host.Drag("LevelPrefab1/player", P(0, -420), P(-250, -420));
         Host.Wait(0.4f);
         Assert.False(Opened("UI_Result"));
         Passed(1);

@@ -129,6 +129,16 @@ public class Levels21To30Tests : GameTest
     }
 
     [Fact]
+    public void Level29_HoldingTheJoystickFillsTheBarSooner()
+    {
+        Play(29);
+        Host.Down("LevelPrefab29/joystick/knob");
+        Host.Move("LevelPrefab29/joystick/knob", P(-200, -420));
+        Host.Wait(2.5f);
+        Failed();
+    }
+
+    [Fact]
     public void Level30_ShakeTheTubeThenBasketAllSix()
     {
         Play(30);

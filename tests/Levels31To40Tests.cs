@@ -36,8 +36,9 @@ public class Levels31To40Tests : GameTest
         Host.Wait(3.1f);
         Failed();
         Retry();
+        Host.Wait(1.5f);
         Host.Mic(0.8f);
-        Host.Wait(2.2f);
+        Host.Wait(1.45f);
         Passed(33);
     }
 
@@ -142,8 +143,9 @@ public class Levels31To40Tests : GameTest
     }
 
     [Fact]
-    public void Level40_RubTheMagnifierOverTheNotice()
+    public void Level40_RubTheMagnifierOverTheNoticeThenItLeavesWithTheLevel()
     {
+        Won(1, 2, 3, 4);
         Play(40);
         Assert.True(Opened("UI_Fight/top/btn_tip1") && !Opened("UI_Fight/top/btn_tip"));
         Assert.True(Opened("UI_Fight/fangdajing"));
@@ -155,5 +157,7 @@ public class Levels31To40Tests : GameTest
         Retry();
         Host.Drag("UI_Fight/fangdajing", P(0, -50), P(150, -50), P(-150, -50), P(150, -50), P(-150, -50));
         Passed(40);
+        Host.Click("UI_LevelSuccess/root/btn_next");
+        Assert.True(Opened("LevelPrefab41") && !Opened("UI_Fight/fangdajing"));
     }
 }

@@ -45,15 +45,15 @@ public class Levels41To50Tests : GameTest
     }
 
     [Fact]
-    public void Level43_RussiaUpThenChina()
+    public void Level43_RussiaDownOntoTheUsaThenChina()
     {
         Play(43);
-        Host.Drag("LevelPrefab43/USA", P(0, 200));
+        Host.Click("LevelPrefab43/Russia");
         Failed();
         Retry();
-        Host.Drag("LevelPrefab43/Russia", P(0, 300));
+        Host.Drag("LevelPrefab43/Russia", P(0, -300));
         Assert.Equal(0f, Host.Find("LevelPrefab43/USA").GetComponent<RectTransform>().anchoredPosition.y);
-        Host.Drag("LevelPrefab43/China", P(0, 300));
+        Host.Drag("LevelPrefab43/China", P(0, -300));
         Passed(43);
     }
 

@@ -131,7 +131,7 @@ public class Level40 : LevelBase
 
         if (m_FightView != null)
         {
-            m_FightView.RestoreFDJ();
+            m_FightView.FreeFDJ();
         }
     }
 
