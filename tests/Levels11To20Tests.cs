@@ -33,11 +33,15 @@ public class Levels11To20Tests : GameTest
         for (int i = 1; i <= 4; i++) Host.Drag("LevelPrefab12/beer" + i, P(0, 150));
         Failed();
         Retry();
-        Host.Down("LevelPrefab12/box/left");
-        Host.Down("LevelPrefab12/box/right");
-        Host.Move("LevelPrefab12/box/right", P(200, 150), P(280, 150));
-        Host.Up("LevelPrefab12/box/right");
-        Host.Up("LevelPrefab12/box/left");
+        foreach (float x in new[] { 200f, 280f })
+        {
+            Host.Down("LevelPrefab12/box/left");
+            Host.Down("LevelPrefab12/box/right");
+            Host.Move("LevelPrefab12/box/right", P(x, 150));
+            Host.Up("LevelPrefab12/box/right");
+            Host.Up("LevelPrefab12/box/left");
+            Assert.Equal(P(x, 150).x, Host.Find("LevelPrefab12/box/right").transform.position.x, 1);
+        }
         Assert.True(Host.Find("LevelPrefab12/box").GetComponent<RectTransform>().sizeDelta.x >= 400);
         for (int i = 1; i <= 5; i++) Host.Drag("LevelPrefab12/beer" + i, P(80, 150));
         Host.Wait(0.3f);

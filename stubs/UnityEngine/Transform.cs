@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the transform hierarchy and the UI canvas geometry
-// (720 x 1280 screen, canvas scale 1, world units = screen pixels, anchors and pivots centred).
+// (720 x 1280 screen, canvas scale 1, world units = screen pixels, point anchors, pivots centred).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -104,14 +104,37 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         [SerializeField] internal Vector2 m_SizeDelta = new Vector2(100, 100);
+        [SerializeField] Vector2 m_Anchor = new Vector2(0.5f, 0.5f);
+
+        // Unity's anchorMin = anchorMax: a point of the parent's rect, (0.5, 0.5) its centre, that
+        // anchoredPosition is measured from; setting it keeps anchoredPosition.
+        public Vector2 anchor
+        {
+            get { return m_Anchor; }
+            set { var p = anchoredPosition; m_Anchor = value; anchoredPosition = p; }
+        }
+
+        Vector2 AnchorPoint
+        {
+            get { return parent is RectTransform p ? new Vector2((m_Anchor.x - 0.5f) * p.m_SizeDelta.x, (m_Anchor.y - 0.5f) * p.m_SizeDelta.y) : Vector2.zero; }
+        }
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
-            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
+            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y) - AnchorPoint; }
+            set { var a = AnchorPoint; m_LocalPosition = new Vector3(value.x + a.x, value.y + a.y, m_LocalPosition.z); }
         }
 
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { Resize(value); } }
+
+        // A new size moves the children with their anchors.
+        void Resize(Vector2 size)
+        {
+            var before = new List<Vector2>();
+            for (int i = 0; i < childCount; i++) before.Add(GetChild(i) is RectTransform c ? c.anchoredPosition : Vector2.zero);
+            m_SizeDelta = size;
+            for (int i = 0; i < childCount; i++) if (GetChild(i) is RectTransform c) c.anchoredPosition = before[i];
+        }
 
         public Rect rect { get { return new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y); } }
 
@@ -129,7 +152,7 @@ namespace UnityEngine
 
         void SetCorners(Vector2 min, Vector2 max)
         {
-            m_SizeDelta = max - min;
+            Resize(max - min);
             anchoredPosition = (min + max) / 2;
         }
 
