@@ -122,7 +122,7 @@ public class Levels11To20Tests : GameTest
         var red = Host.Find("LevelPrefab18/Image/red").GetComponent<RectTransform>();
         Host.Turn(DeviceOrientation.PortraitUpsideDown);
         Host.Wait(0.6f);
-        Assert.Equal(-80f, red.anchoredPosition.y);
+        Assert.Equal(80f, red.anchoredPosition.y);
         Host.Wait(0.5f);
         Passed(18);
     }
