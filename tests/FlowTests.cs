@@ -296,5 +296,29 @@ public class FlowTests : GameTest
         Host.Language(SystemLanguage.ChineseTraditional);
         Play(5);
         Assert.Equal("第5關", Text("UI_Fight/top/root/Level/Text"));
+
+        // the table reloaded after a first load that came before the resources
+        Host.Reset();
+        Localization.Init();
+        new GameObject("Launch").AddComponent<Launch>();
+        Host.Step();
+        Localization.Reload();
+        Play(5);
+        Assert.Equal("Level 5", Text("UI_Fight/top/root/Level/Text"));
+    }
+
+    [Fact]
+    public void EventsReachEveryHandlerAndUseOnceHandlersOnce()
+    {
+        var heard = new System.Collections.Generic.List<string>();
+        GameEventHandler first = null;
+        first = param => { heard.Add("first"); GameEvent.Remove(eEventName.EarnedMoney, first); };
+        GameEvent.Add(eEventName.EarnedMoney, first);
+        GameEvent.Add(eEventName.EarnedMoney, param => heard.Add("second"));
+        GameEvent.Add(eEventName.EarnedMoney, param => heard.Add("once a"), true);
+        GameEvent.Add(eEventName.EarnedMoney, param => heard.Add("once b"), true);
+        GameEvent.Dispatch(eEventName.EarnedMoney);
+        GameEvent.Dispatch(eEventName.EarnedMoney);
+        Assert.Equal(new[] { "first", "second", "once a", "once b", "second" }, heard);
     }
 }

@@ -133,7 +133,10 @@ public class Levels21To30Tests : GameTest
     {
         Play(29);
         Host.Down("LevelPrefab29/joystick/knob");
-        Host.Move("LevelPrefab29/joystick/knob", P(-200, -420));
+        Host.Move("LevelPrefab29/joystick/knob", P(-200, -420), P(-400, -450));
+        var knob = Host.Find("LevelPrefab29/joystick/knob").transform.localPosition;
+        Assert.Equal(-50f, knob.x, 2);
+        Assert.Equal(0f, knob.y, 2);
         Host.Wait(2.5f);
         Failed();
     }

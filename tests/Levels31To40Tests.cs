@@ -157,6 +157,10 @@ public class Levels31To40Tests : GameTest
         Retry();
         Host.Drag("UI_Fight/fangdajing", P(0, -50), P(150, -50), P(-150, -50), P(150, -50), P(-150, -50));
         Passed(40);
+        var states = new System.Collections.Generic.List<EDragState>();
+        UIManager.ins.GetView<UI_Fight>().InitialFDJ((data, rect, state) => states.Add(state));
+        Host.Drag("UI_Fight/fangdajing", P(0, 300), P(0, 310));
+        Assert.Equal(new[] { EDragState.Begin, EDragState.Draging, EDragState.Draging, EDragState.Ended }, states);
         Host.Click("UI_LevelSuccess/root/btn_next");
         Assert.True(Opened("LevelPrefab41") && !Opened("UI_Fight/fangdajing"));
     }

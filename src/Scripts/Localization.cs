@@ -90,7 +90,8 @@ public class Localization
                 Init();
                 return;
             }
-            _ins.localize.Clear();
+            if (_ins.localize != null)
+                _ins.localize.Clear();
             _ins.Load();
         }
 

@@ -28,7 +28,8 @@ public class Launch : MonoBehaviour
         Debug.unityLogger.logEnabled = !Util.isDistribution;
         if (_instance != null)
         {
-            Destroy(_instance);
+            Destroy(gameObject);
+            return;
         }
         _instance = this;
 
@@ -76,6 +77,8 @@ public class Launch : MonoBehaviour
 
     void OnDestroy()
     {
+        if (_instance != this)
+            return;
         SaveLoadManager.Destroy();
         Localization.Instance.OnDestroy();
     }

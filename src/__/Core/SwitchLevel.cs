@@ -44,7 +44,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
     }
     
     public void Init(int levels, int eachPageLevelCount) {
-        for (int i = 0; i < (levels / eachPageLevelCount) + 1; i++) {
+        for (int i = 0; i < (levels + eachPageLevelCount - 1) / eachPageLevelCount; i++) {
             int levelsCount = levels - eachPageLevelCount * i;
             levelsCount = levelsCount >= eachPageLevelCount ? eachPageLevelCount : levelsCount;
 

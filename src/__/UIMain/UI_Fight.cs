@@ -190,14 +190,14 @@ public class UI_Fight : UI_Base
     void OnDragFDJ(PointerEventData data)
     {
         if (callback != null)
-            callback(data, m_FangDaJing, EDragState.Begin);
+            callback(data, m_FangDaJing, EDragState.Draging);
     }
 
     void OnBeginDragFDJ(PointerEventData data)
     {
         b_FDJMoved = true;
         if (callback != null)
-            callback(data, m_FangDaJing, EDragState.Draging);
+            callback(data, m_FangDaJing, EDragState.Begin);
     }
 
     void OnEndDragFDJ(PointerEventData data)

@@ -6,7 +6,7 @@ public class GameEvent
     private static GameEvent _ins = new GameEvent();
 
     private Dictionary<Enum, List<GameEventHandler>> mEventDic;
-    private Dictionary<Enum, GameEventHandler> mUseOnceEventDic;//使用一次即释放的事件
+    private Dictionary<Enum, List<GameEventHandler>> mUseOnceEventDic;//使用一次即释放的事件
         
     public static GameEvent ins
     {
@@ -19,7 +19,7 @@ public class GameEvent
     private GameEvent()
     {
         mEventDic = new Dictionary<Enum, List<GameEventHandler>>();
-        mUseOnceEventDic = new Dictionary<Enum, GameEventHandler>();
+        mUseOnceEventDic = new Dictionary<Enum, List<GameEventHandler>>();
     }
 
     #region Events
@@ -37,7 +37,11 @@ public class GameEvent
         mEventDic[type].Add(handler);
         if (isUseOnce && !mUseOnceEventDic.ContainsKey(type))
         {
-            mUseOnceEventDic.Add(type, handler);
+            mUseOnceEventDic.Add(type, new List<GameEventHandler>());
+        }
+        if (isUseOnce)
+        {
+            mUseOnceEventDic[type].Add(handler);
         }
     }
 
@@ -51,9 +55,9 @@ public class GameEvent
             list.Remove(handler);
         }
 
-        if (mUseOnceEventDic.ContainsKey(type) && mUseOnceEventDic[type] == handler)
+        if (mUseOnceEventDic.ContainsKey(type))
         {
-            mUseOnceEventDic.Remove(type);
+            mUseOnceEventDic[type].Remove(handler);
         }
     }
 
@@ -81,17 +85,17 @@ public class GameEvent
     //发送事件
     private void DispatchEvent(Enum type, params object[] args)
     {
-        var list = mEventDic.ContainsKey(type) ? mEventDic[type] : null;
+        // 遍历副本，事件处理中移除事件不影响本次派发
+        var list = mEventDic.ContainsKey(type) ? new List<GameEventHandler>(mEventDic[type]) : null;
 
         if (list != null && hasEvent(type))
         {
             for (short i = 0; i < list.Count; i++)
             {
                 list[i](args);
-                if (mUseOnceEventDic.ContainsKey(type) && mUseOnceEventDic[type] == list[i])
+                if (mUseOnceEventDic.ContainsKey(type) && mUseOnceEventDic[type].Contains(list[i]))
                 {
                     RemoveEvent(type, list[i]);
-                    i--;
                 }
             }
         }

@@ -26,7 +26,7 @@ public class JoystickController : MonoBehaviour, IDragHandler, IEndDragHandler
         transform.position = Input.mousePosition;
         if (Vector3.Distance(Vector3.zero, transform.localPosition) > maxDragDistance)
         {
-            direction = transform.position - Vector3.zero;
+            direction = transform.localPosition - Vector3.zero;
             transform.localPosition = direction.normalized * maxDragDistance;
         }
     }

@@ -197,7 +197,8 @@ public class GameManager : MonoBehaviour
             UIManager.ins.Open<UI_LevelSuccess>(firstVictory);
         }
 
-        PlayerInfo.Instance.CompleteLevel = m_CurrentLevel;
+        if (firstVictory)
+            PlayerInfo.Instance.CompleteLevel = m_CurrentLevel;
 
         
         UnlockNextLevel();
