@@ -25,6 +25,16 @@ public class Levels21To30Tests : GameTest
         Host.Wait(0.3f);
         Failed();
         Retry();
+        Host.Drag("LevelPrefab22/flower", P(200, 100));
+        GameEvent.Dispatch(eEventName.RestartGame);
+        Host.Wait(1.5f);
+        Assert.False(Opened("UI_Result") || Opened("UI_Defeat"));
+        Assert.True(Opened("LevelPrefab22/flower"));
+        Host.Click("LevelPrefab22/car");
+        Host.Drag("LevelPrefab22/flower", P(-200, 200));
+        Host.Wait(0.3f);
+        Assert.False(Opened("UI_Result"));
+        GameEvent.Dispatch(eEventName.RestartGame);
         Host.Down("LevelPrefab22/car");
         Host.Drag("LevelPrefab22/flower", P(100, 50), P(200, 100));
         Host.Up("LevelPrefab22/car");
@@ -71,7 +81,16 @@ public class Levels21To30Tests : GameTest
         Host.Battery(BatteryStatus.Charging);
         Host.Drag("LevelPrefab25/plug_1", P(-150, 0));
         Host.Drag("LevelPrefab25/plug_2", P(150, 0));
-        Host.Wait(2.6f);
+        Host.Drag("LevelPrefab25/plug_1", P(0, -200));
+        Failed();
+        Host.Wait(1.2f);
+        Assert.False(Opened("UI_Result"));
+        Retry();
+        Host.Drag("LevelPrefab25/plug_1", P(-150, 0));
+        Host.Drag("LevelPrefab25/plug_2", P(150, 0));
+        Host.Wait(1.5f);
+        Assert.False(Opened("UI_Result"));
+        Host.Wait(1.1f);
         Passed(25);
     }
 
@@ -148,7 +167,7 @@ public class Levels21To30Tests : GameTest
         Host.Drag("LevelPrefab30/ball0", P(200, -300));
         Failed();
         Retry();
-        Host.Drag("LevelPrefab30/tube", P(-100, 200), P(-50, 150), P(-50, 250), P(-50, 150));
+        Host.Drag("LevelPrefab30/tube", P(-200, 200), P(-150, 210), P(-250, 210), P(-150, 210), P(-250, 210));
         Assert.True(Opened("LevelPrefab30/hidden"));
         foreach (var ball in new[] { "ball0", "ball1", "ball2", "ball3", "ball4", "hidden" })
             Host.Drag("LevelPrefab30/" + ball, P(200, -300));

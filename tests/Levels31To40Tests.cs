@@ -35,6 +35,7 @@ public class Levels31To40Tests : GameTest
         Play(33);
         Host.Wait(3.1f);
         Failed();
+        Host.Wait(100f);
         Retry();
         Host.Wait(1.5f);
         Host.Mic(0.8f);

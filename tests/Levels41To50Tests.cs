@@ -51,9 +51,12 @@ public class Levels41To50Tests : GameTest
         Host.Click("LevelPrefab43/Russia");
         Failed();
         Retry();
+        Host.Drag("LevelPrefab43/Russia", P(0, -620));
+        Failed();
+        Retry();
         Host.Drag("LevelPrefab43/Russia", P(0, -300));
         Assert.Equal(0f, Host.Find("LevelPrefab43/USA").GetComponent<RectTransform>().anchoredPosition.y);
-        Host.Drag("LevelPrefab43/China", P(0, -300));
+        Host.Drag("LevelPrefab43/China", P(0, 0));
         Passed(43);
     }
 
@@ -78,11 +81,11 @@ public class Levels41To50Tests : GameTest
     public void Level45_SeatAPersonOnSpotOneThenTapThem()
     {
         Play(45);
-        Host.Drag("LevelPrefab45/player1", P(-220, 0));
+        Host.Drag("LevelPrefab45/player1", P(-220, 150));
         Host.Click("LevelPrefab45/player1");
         Failed();
         Retry();
-        Host.Drag("LevelPrefab45/player1", P(0, 0));
+        Host.Drag("LevelPrefab45/player1", P(0, 150));
         Host.Click("LevelPrefab45/player1");
         Passed(45);
     }
@@ -93,6 +96,10 @@ public class Levels41To50Tests : GameTest
         Play(46);
         Host.Click("LevelPrefab46/football");
         Failed();
+        Host.Mic(0.6f);
+        Host.Wait(1.6f);
+        Assert.False(Opened("UI_Result"));
+        Host.Mic(0f);
         Retry();
         Host.Mic(0.6f);
         Host.Wait(1.6f);

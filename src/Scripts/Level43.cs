@@ -83,7 +83,7 @@ public class Level43 : LevelBase
     {
         if (currState == 0)
         {
-            if (r == rectRussia && (r.anchoredPosition - posUSA).y < 100f)
+            if (r == rectRussia && Mathf.Abs((r.anchoredPosition - posUSA).y) < 100f)
             {
                 r.anchoredPosition = posUSA;
                 rectUSA.anchoredPosition = posRussia;
@@ -93,7 +93,7 @@ public class Level43 : LevelBase
         }
         else if (currState == 1)
         {
-            if (r == rectChina && (r.anchoredPosition - posUSA).y < 100f)
+            if (r == rectChina && Mathf.Abs((r.anchoredPosition - posRussia).y) < 100f)
             {
                 r.anchoredPosition = posRussia;
                 rectUSA.anchoredPosition = posChina;

@@ -133,7 +133,7 @@ public class Level45 : LevelBase
         {
             return;
         }
-        if (rectTableBox1.rect.Contains(r.rect.anchoredPosition))
+        if (Util.RectOverlaps(rectTableBox1, r.rect.anchoredPosition))
         {
             Victory();
             return;

@@ -190,6 +190,7 @@ public class Level46 : LevelBase
         if (!isMove)
         {
             Defeat();
+            isResult = true;
         }
         moveCount = 0;
     }

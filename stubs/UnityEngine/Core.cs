@@ -165,6 +165,7 @@ namespace UnityEngine
         static AudioClip s_Clip;
         static float s_Position;
         static int s_Frequency;
+        static bool s_Loop;
 
         public static string[] devices { get { return new[] { "Built-in Microphone" }; } }
 
@@ -172,6 +173,7 @@ namespace UnityEngine
         {
             s_Clip = new AudioClip { name = "Microphone", m_Samples = new float[Math.Max(1, lengthSec * frequency)] };
             s_Frequency = frequency;
+            s_Loop = loop;
             s_Position = 0;
             return s_Clip;
         }
@@ -179,6 +181,8 @@ namespace UnityEngine
         public static void End(string deviceName) { s_Clip = null; }
 
         public static int GetPosition(string deviceName) { return s_Clip == null ? 0 : (int)s_Position; }
+
+        public static bool IsRecording(string deviceName) { return s_Clip != null; }
 
         internal static void Record(float seconds)
         {
@@ -188,6 +192,8 @@ namespace UnityEngine
             {
                 s_Clip.m_Samples[(int)s_Position] = (i % 2 == 0 ? 1 : -1) * s_Level;
                 s_Position = (s_Position + 1) % s_Clip.m_Samples.Length;
+                // a recording that does not loop ends when its clip is full
+                if (s_Position == 0 && !s_Loop) { s_Clip = null; return; }
             }
         }
 

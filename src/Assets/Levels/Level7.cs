@@ -29,6 +29,7 @@ public class Level7 : LevelBase
 
     void OnEndDragPlayer(PointerEventData data, RectTransform champion)
     {
+        is_player_draging = false;
         if (data.position.x > ending.position.x) {
             Victory();
         }
@@ -56,6 +57,7 @@ public class Level7 : LevelBase
 
     void OnDragPlayer(PointerEventData data, RectTransform rect)
     {
+        is_player_draging = true;
         Vector2 uiPos = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, data.position, data.enterEventCamera, out uiPos);
         rect.anchoredPosition = new Vector2(uiPos.x, rect.anchoredPosition.y);

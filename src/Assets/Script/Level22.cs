@@ -81,8 +81,8 @@ public class Level22 : LevelBase
     protected override void Restart()
     {
         bIsEnded = false;
-        StopCoroutine(_Defeat());
-        StopCoroutine(_Victory());
+        StopAllCoroutines();
+        listChangeScale.Clear();
         base.Restart();
 
         recievedCount = 0;
@@ -178,7 +178,7 @@ public class Level22 : LevelBase
             bIsEnded = true;
             StartCoroutine(_Defeat());
         }
-        else
+        else if (recievedCount > 0)
         {
             bIsEnded = true;
             m_Girl.GetComponent<Image>().sprite = m_Smile;

@@ -254,7 +254,7 @@ public class Level24 : LevelBase
         }
         else if (rect.gameObject.name.Equals("txt_meter9"))
         {
-            if (pos.y - m_Meter9TargetPos.y <= rect.rect.height / 2)
+            if (Mathf.Abs(pos.y - m_Meter9TargetPos.y) <= rect.rect.height / 2)
             {
                 diff = new Vector2(0, m_Meter9TargetPos.y - m_Meter9InitialPos.y);
                 for (int i = 0; i < m_Controls.Count; i++)

@@ -60,7 +60,7 @@ public class Level8 : LevelBase
         rain1_current_pos = new Vector2(rain1_start_pos.x, rain1_start_pos.y);
         rain2_current_pos = new Vector2(rain2_start_pos.x, rain2_start_pos.y);
         rain3_current_pos = new Vector2(rain3_start_pos.x, rain3_start_pos.y);
-        StopCoroutine(RainRun());
+        StopAllCoroutines();
         StartCoroutine(RainRun());
         SoundManager.PlaySound("xiayu8", true);
     }

@@ -137,6 +137,7 @@ public class Level3 : LevelBase
                                                                out pos);
         rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, pos.y);
 
+        isBarReady = false;
         if (Util.RectOverlaps(bar_target_pos, rect))
         {
             isBarReady = true;

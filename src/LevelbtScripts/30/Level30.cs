@@ -151,6 +151,7 @@ public class Level30 : LevelBase
         }
         m_nShakeBadmintonTubeCount = 0;
         m_PutBadminton.Clear();
+        m_HideBadminton.rect.anchoredPosition = m_HideBadminton.initialPos;
         m_HideBadminton.rect.gameObject.SetActive(false);
     }
 
@@ -194,6 +195,10 @@ public class Level30 : LevelBase
         if (pos.x < m_vTouchPos.x)
         {
             fAngle = Mathf.Abs(fAngle);
+        }
+        else
+        {
+            fAngle = -Mathf.Abs(fAngle);
         }
         fAngle = Mathf.Clamp(fAngle, -15, 15);
 

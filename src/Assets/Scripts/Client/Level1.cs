@@ -104,6 +104,8 @@ public class Level1 : LevelBase {
     {
         base.Restart();
         is_first_step_done = false;
+        game_state = STATE_NORMAL;
+        fire_scale = new Vector3(0.0f,0.0f,1.0f);
         m_player.anchoredPosition = new Vector2(player_start_pos.x,player_start_pos.y);
         torchmover.anchoredPosition = new Vector2(mover_start_pos.x,mover_start_pos.y);
         fire_bar.offsetMax = new Vector2(fire_bar_start_max.x,fire_bar_start_max.y);

@@ -65,6 +65,7 @@ public class Level38 : LevelBase
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        Microphone.End(device);
     }
 
     public float Volume
@@ -110,7 +111,7 @@ public class Level38 : LevelBase
         // 如果不允许射门
         if (!bIsAllowShootDoor)
         {
-            if (m_RecordClip == null)
+            if (m_RecordClip == null || !Microphone.IsRecording(device))
             {
                 m_RecordClip = Microphone.Start(device, false, MAX_RECORD_TIME, 16000);
             }

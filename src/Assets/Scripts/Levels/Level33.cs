@@ -93,11 +93,12 @@ public class Level33 : LevelBase {
 
     protected override void OnDestroy() {
         base.OnDestroy();
+        Microphone.End(device);
     }
 
     void Update() {
         if (is_game_running == true) {
-            if (m_RecordClip == null) {
+            if (m_RecordClip == null || !Microphone.IsRecording(device)) {
                 m_RecordClip = Microphone.Start(device, false, MAX_RECORD_TIME, 16000);
             }
             if (GetPower() > 0.5f && real_speed <= 0) {

@@ -71,7 +71,7 @@ public class Level35 : LevelBase {
     }
 
     protected override void Restart() {
-        StopCoroutine(_Victory());
+        StopAllCoroutines();
         base.Restart();
         if (m_Money != null) {
             m_Money.rect.anchoredPosition = m_Money.initialPos;

@@ -61,6 +61,7 @@ public class Level2 : LevelBase
 
     private void OnDragPlayer(UnityEngine.EventSystems.PointerEventData data, RectTransform rect)
     {
+        isPlayerDragging = true;
         Vector2 point = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, data.position, data.enterEventCamera, out point);
         point.y = rect.anchoredPosition.y;
@@ -69,6 +70,7 @@ public class Level2 : LevelBase
 
     private void OnDragTarget(UnityEngine.EventSystems.PointerEventData data, RectTransform rect)
     {
+        isChampionDragging = true;
         Vector2 point = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, data.position, data.enterEventCamera, out point);
         point.y = rect.anchoredPosition.y;
@@ -79,6 +81,7 @@ public class Level2 : LevelBase
     private void OnDragTargetEnd(UnityEngine.EventSystems.PointerEventData data, RectTransform rec)
     {
         Debug.Log("on drag target end ");
+        isChampionDragging = false;
         if (Util.RectOverlaps(this.fail_zone, rec, false) || data.position.x <= 20)
         {
             this.Victory();
@@ -88,6 +91,7 @@ public class Level2 : LevelBase
     private void OnDragPlayerEnd(UnityEngine.EventSystems.PointerEventData data, RectTransform rec)
     {
         Debug.Log("on drag target end ");
+        isPlayerDragging = false;
         this.Defeat();
     }
 

@@ -8,6 +8,7 @@ public class Level13 : LevelBase
     float value;
     bool isResult = false;
     bool isStart = true;
+    uint timerID;
     protected override void Start()
     {
         player = transform.Find("player").GetComponent<Image>();
@@ -20,6 +21,7 @@ public class Level13 : LevelBase
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        Timer.Delete(timerID);
     }
 
     void Update()
@@ -51,7 +53,7 @@ public class Level13 : LevelBase
             player.sprite = ResourcesManager.Instance.Load<Sprite>("Artwork/ui/ui_xingfen");
             player.SetNativeSize();
             isResult = true;
-            Timer.Add(0.5f, delegate { Victory(); });
+            timerID = Timer.Add(0.5f, delegate { Victory(); });
         }
     }
 
@@ -69,6 +71,7 @@ public class Level13 : LevelBase
     protected override void Restart()
     {
         base.Restart();
+        Timer.Delete(timerID);
         isStart = true;
         value = 0.3f;
         isResult = false;

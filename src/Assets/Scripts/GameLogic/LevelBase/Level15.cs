@@ -141,6 +141,7 @@ public class Level15 : LevelBase
         base.Restart();
         isMove = false;
         isCopy = false;
+        isLongTouch = false;
         touchTime = 0f;
         Sprite spt = ResourcesManager.Instance.Load<Sprite>("Artwork/ui/ui_kebizhaopian2");
         Image player = transform.Find("3/player").GetComponent<Image>();

@@ -84,6 +84,7 @@ public class Level25 : LevelBase
         }
 
         m_ReachedCount = 0;
+        m_CountdownTime = 0;
 
         if (m_UpImages != null)
         {
@@ -98,7 +99,7 @@ public class Level25 : LevelBase
 
     void Update()
     {
-        if (m_ReachedCount == 2)
+        if (m_ReachedCount == 2 && is_game_running)
         {
             BatteryStatus status = SystemInfo.batteryStatus;
             if (status == BatteryStatus.Charging || status == BatteryStatus.NotCharging || status == BatteryStatus.Full)
