@@ -35,12 +35,10 @@ public class GameEvent
             return;
         }
         mEventDic[type].Add(handler);
-        if (isUseOnce && !mUseOnceEventDic.ContainsKey(type))
-        {
-            mUseOnceEventDic.Add(type, new List<GameEventHandler>());
-        }
         if (isUseOnce)
         {
+            if (!mUseOnceEventDic.ContainsKey(type))
+                mUseOnceEventDic.Add(type, new List<GameEventHandler>());
             mUseOnceEventDic[type].Add(handler);
         }
     }
