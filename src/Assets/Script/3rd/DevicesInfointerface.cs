@@ -65,13 +65,13 @@ public class DevicesInfoInterface : MonoBehaviour
         AndroidJavaClass sysclass = new AndroidJavaClass("android.os.Build$VERSION");
         int SDKInt = sysclass.GetStatic<int>("SDK_INT");
 
-        if (!SystemSetting.CallStatic<bool>("canWrite", Activity))
+        if (SDKInt >= 23 && !SystemSetting.CallStatic<bool>("canWrite", Activity))
         {
             if (SDKInt >= 23)
             {
                 AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
                 intent = intent.Call<AndroidJavaObject>("setAction", "android.settings.action.MANAGE_WRITE_SETTINGS");
-                intent = intent.Call<AndroidJavaObject>("setData", new AndroidJavaObject("android.net.Uri").CallStatic<AndroidJavaObject>("parse", "package:" + Activity.Call<string>("getPackageName")));
+                intent = intent.Call<AndroidJavaObject>("setData", new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", "package:" + Activity.Call<string>("getPackageName")));
                 intent = intent.Call<AndroidJavaObject>("addFlags", 0x10000000);
                 Activity.Call("startActivity", intent);
             }
