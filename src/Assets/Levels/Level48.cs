@@ -11,7 +11,7 @@ public class Level48 : LevelBase
     Vector2 offset;
     bool isMove;
     int currIndex = -1;
-    float xxx;
+    float downTime;
     int currCircle = 0;
     int circle = 0;
     float speed = 100f;
@@ -58,8 +58,8 @@ public class Level48 : LevelBase
     {
         if (!isDown) return;
         if (isDown) rectPlayer.anchoredPosition -= new Vector2(0f, speed * Time.deltaTime);
-        xxx += Time.deltaTime;
-        Debug.Log(xxx);
+        downTime += Time.deltaTime;
+        Debug.Log(downTime);
         if (isDown && Util.RectOverlaps(rectPlayer, rectWater, false)) {
             Defeat();
             isDown = false;

@@ -87,8 +87,8 @@ public class Level16 : LevelBase
 
     void OnSure()
     {
-        int sss = n_Score[0] * 1000 + n_Score[1] * 100 + n_Score[2] * 10 + n_Score[3];
-        if (sss == Score)
+        int enteredScore = n_Score[0] * 1000 + n_Score[1] * 100 + n_Score[2] * 10 + n_Score[3];
+        if (enteredScore == Score)
         {
             Victory();
             return;

@@ -26,10 +26,10 @@ public class Level17 : LevelBase
             int idx = i;
             Transform go = transform.Find(string.Format("{0}", i));
             RectTransform l = go.GetComponent<RectTransform>();
-            EventTriggerListener etll = EventTriggerListener.Get(go.gameObject);
-            etll.onDrag.AddListener(delegate (PointerEventData data) { OnDrag(data, idx); });
-            etll.onPointerUp.AddListener(delegate (PointerEventData data) { OnPointUp(data, idx); });
-            m_Listeners.Add(etll);
+            EventTriggerListener etl = EventTriggerListener.Get(go.gameObject);
+            etl.onDrag.AddListener(delegate (PointerEventData data) { OnDrag(data, idx); });
+            etl.onPointerUp.AddListener(delegate (PointerEventData data) { OnPointUp(data, idx); });
+            m_Listeners.Add(etl);
 
             
         }
