@@ -11,7 +11,7 @@ public class UI_BGScroll : MonoBehaviour {
     // Use this for initialization
     void Start () {
         scale_y = Screen.height / 1280f;
-        initialPos = new Vector2(list.anchoredPosition.x, list.anchoredPosition.y);
+        initialPos = list.anchoredPosition;
 
         list.anchoredPosition = initialPos;
     }

@@ -25,7 +25,7 @@ public class UI_Fight : UI_Base
 
         if (m_FangDaJing != null)
         {
-            m_InitialPos = new Vector2(m_FangDaJing.anchoredPosition.x, m_FangDaJing.anchoredPosition.y);
+            m_InitialPos = m_FangDaJing.anchoredPosition;
 
             EventTriggerListener listener = EventTriggerListener.Get(m_FangDaJing);
             listener.onDrag.AddListener(OnDragFDJ);

@@ -25,7 +25,7 @@ public class Level6 : LevelBase
         holeImage = transform.Find("hole/hole").GetComponent<Image>();
         flag_root = transform.Find("flag/flag_root").GetComponent<RectTransform>();
 
-        flag_base_pos = new Vector2(flag.anchoredPosition.x, flag.anchoredPosition.y);
+        flag_base_pos = flag.anchoredPosition;
 
         EventTriggerListener.Get(checkzone.gameObject).onPointerEnter.AddListener((data) => { OnPointerEnterHole(data, hole); });
         EventTriggerListener.Get(flag.gameObject).onEndDrag.AddListener((data) => { OnEndDragFlag(data, flag); });
@@ -91,7 +91,7 @@ public class Level6 : LevelBase
     protected override void Restart()
     {
         base.Restart();
-        flag.anchoredPosition = new Vector2(flag_base_pos.x, flag_base_pos.y);
+        flag.anchoredPosition = flag_base_pos;
         holeImage.color = new Color(1f, 1f, 1f, 0f);
         currentDragCount = BaseDragCount;
         isFirstDone = false;

@@ -17,8 +17,8 @@ public class Level7 : LevelBase
         champion = transform.Find("champion").GetComponent<RectTransform>();
         ending = transform.Find("ending").GetComponent<RectTransform>();
 
-        player_base_pos = new Vector2(player.anchoredPosition.x, player.anchoredPosition.y);
-        champion_base_pos = new Vector2(champion.anchoredPosition.x, champion.anchoredPosition.y);
+        player_base_pos = player.anchoredPosition;
+        champion_base_pos = champion.anchoredPosition;
 
         EventTriggerListener.Get(player.gameObject).onEndDrag.AddListener((data) => { OnEndDragPlayer(data, player); });
         EventTriggerListener.Get(champion.gameObject).onDrag.AddListener((data) => { OnDragChampion(data, champion); });
@@ -89,7 +89,7 @@ public class Level7 : LevelBase
     protected override void Restart()
     {
         base.Restart();
-        player.anchoredPosition = new Vector2(player_base_pos.x, player_base_pos.y);
-        champion.anchoredPosition = new Vector2(champion_base_pos.x, champion_base_pos.y);
+        player.anchoredPosition = player_base_pos;
+        champion.anchoredPosition = champion_base_pos;
     }
 }

@@ -48,7 +48,7 @@ public class Level22 : LevelBase
         EventTriggerListener listener = null;
         if (m_Flower != null)
         {
-            m_FlowerInitialPos = new Vector2(m_Flower.anchoredPosition.x, m_Flower.anchoredPosition.y);
+            m_FlowerInitialPos = m_Flower.anchoredPosition;
             listener = m_Flower.GetComponent<EventTriggerListener>();
             if (listener != null)
             {
@@ -62,7 +62,7 @@ public class Level22 : LevelBase
 
         if (m_Car != null)
         {
-            m_CarInitialPos = new Vector2(m_Car.anchoredPosition.x, m_Car.anchoredPosition.y);
+            m_CarInitialPos = m_Car.anchoredPosition;
             listener = m_Car.GetComponent<EventTriggerListener>();
             if (listener != null)
             {

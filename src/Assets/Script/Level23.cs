@@ -46,8 +46,7 @@ public class Level23 : LevelBase
             var rect = m_Controls[i].rect;
             if (rect != null)
             {
-                var p = rect.anchoredPosition;
-                m_Controls[i].initialPos = new Vector2(p.x, p.y);
+                m_Controls[i].initialPos = rect.anchoredPosition;
             }
         }
 

@@ -47,15 +47,14 @@ public class Level24 : LevelBase
     protected override void Start()
     {
         playerJumpRect = playerJump.GetComponent<RectTransform>();
-        player_jumping_start_pos = new Vector2(playerJumpRect.anchoredPosition.x, playerJumpRect.anchoredPosition.y);
+        player_jumping_start_pos = playerJumpRect.anchoredPosition;
         playerJump.enabled = false;
 
         EventTriggerListener listener = null;
         for (int i = 0; i < m_Controls.Count; i++)
         {
             var rect = m_Controls[i].rect;
-            var p = m_Controls[i].rect.anchoredPosition;
-            m_Controls[i].initialPos = new Vector2(p.x, p.y);
+            m_Controls[i].initialPos = m_Controls[i].rect.anchoredPosition;
             if (rect.gameObject.name.Equals("txt_meter9"))
             {
                 m_Meter9InitialPos = m_Controls[i].initialPos;
@@ -77,8 +76,7 @@ public class Level24 : LevelBase
         if (m_RecordControls != null && m_RecordControls.rect != null)
         {
             var recrod_rect = m_RecordControls.rect;
-            var p = m_RecordControls.rect.anchoredPosition;
-            m_RecordControls.initialPos = new Vector2(p.x, p.y);
+            m_RecordControls.initialPos = m_RecordControls.rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(recrod_rect.gameObject);
             if (listener != null)
@@ -92,7 +90,7 @@ public class Level24 : LevelBase
 
         if (m_PlayerRect != null)
         {
-            m_PlayerInitialPos = new Vector2(m_PlayerRect.anchoredPosition.x, m_PlayerRect.anchoredPosition.y);
+            m_PlayerInitialPos = m_PlayerRect.anchoredPosition;
             listener = EventTriggerListener.Get(m_PlayerRect.gameObject);
             if (listener != null)
             {
@@ -282,7 +280,7 @@ public class Level24 : LevelBase
         this.is_in_playing_state = true;
         this.current_movie_remain_time = jumping_time;
         playerJump.enabled = true;
-        this.playerJumpRect.anchoredPosition = new Vector2(this.player_jumping_start_pos.x ,this.player_jumping_start_pos.y );
+        this.playerJumpRect.anchoredPosition = this.player_jumping_start_pos;
         m_PlayerRect.gameObject.SetActive(false);
     }
 }

@@ -39,27 +39,27 @@ public class Level8 : LevelBase
         rain2 = transform.Find("rain2").GetComponent<RectTransform>();
         rain3 = transform.Find("rain3").GetComponent<RectTransform>();
 
-        torch_base_pos = new Vector2(torch.anchoredPosition.x, torch.anchoredPosition.y);
-        cloud_base_pos = new Vector2(cloud.anchoredPosition.x, cloud.anchoredPosition.y);
+        torch_base_pos = torch.anchoredPosition;
+        cloud_base_pos = cloud.anchoredPosition;
 
         EventTriggerListener.Get(torch.gameObject).onEndDrag.AddListener((data) => { OnEndDragTorch(data, torch); });
         EventTriggerListener.Get(cloud.gameObject).onDrag.AddListener((data) => { OnDragCloud(data, cloud); });
         EventTriggerListener.Get(torch.gameObject).onDrag.AddListener((data) => { OnDragTorch(data, torch); });
         EventTriggerListener.Get(cloud.gameObject).onEndDrag.AddListener((data) => { OnEndDragCloud(data, cloud); });
 
-        rain1_start_pos = new Vector2(rain1.anchoredPosition.x, rain1.anchoredPosition.y);
-        rain2_start_pos = new Vector2(rain2.anchoredPosition.x, rain2.anchoredPosition.y);
-        rain3_start_pos = new Vector2(rain3.anchoredPosition.x, rain3.anchoredPosition.y);
+        rain1_start_pos = rain1.anchoredPosition;
+        rain2_start_pos = rain2.anchoredPosition;
+        rain3_start_pos = rain3.anchoredPosition;
 
         base.Start();
     }
 
     private void initStartParams()
     {
-        cloud.anchoredPosition = new Vector2(cloud_base_pos.x, cloud_base_pos.y);
-        rain1_current_pos = new Vector2(rain1_start_pos.x, rain1_start_pos.y);
-        rain2_current_pos = new Vector2(rain2_start_pos.x, rain2_start_pos.y);
-        rain3_current_pos = new Vector2(rain3_start_pos.x, rain3_start_pos.y);
+        cloud.anchoredPosition = cloud_base_pos;
+        rain1_current_pos = rain1_start_pos;
+        rain2_current_pos = rain2_start_pos;
+        rain3_current_pos = rain3_start_pos;
         StopAllCoroutines();
         StartCoroutine(RainRun());
         SoundManager.PlaySound("xiayu8", true);
@@ -107,14 +107,14 @@ public class Level8 : LevelBase
     {
         Vector2 o = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, data.position, data.enterEventCamera, out o);
-        rect.anchoredPosition = new Vector2(o.x, o.y);
+        rect.anchoredPosition = o;
     }
 
     void OnDragTorch(PointerEventData data, RectTransform rect)
     {
         Vector2 o = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, data.position, data.enterEventCamera, out o);
-        rect.anchoredPosition = new Vector2(o.x, o.y);
+        rect.anchoredPosition = o;
     }
 
     protected override void FixedUpdate()
@@ -164,8 +164,8 @@ public class Level8 : LevelBase
     {
         base.Restart();
         bRain1Run = bRain2Run = bRain3Run = false;
-        torch.anchoredPosition = new Vector2(torch_base_pos.x, torch_base_pos.y);
-        cloud.anchoredPosition = new Vector2(cloud_base_pos.x, cloud_base_pos.y);
+        torch.anchoredPosition = torch_base_pos;
+        cloud.anchoredPosition = cloud_base_pos;
         initStartParams();
     }
 

@@ -58,8 +58,8 @@ public class Level9 : LevelBase
         copy3_img = transform.Find("copy3").GetComponent<Image>();
         copy3_face_img = transform.Find("copy3z").GetComponent<Image>();
 
-        player_base_pos = new Vector2(player.anchoredPosition.x, player.anchoredPosition.y);
-        copy1_base_pos = new Vector2(copy1.anchoredPosition.x, copy1.anchoredPosition.y);
+        player_base_pos = player.anchoredPosition;
+        copy1_base_pos = copy1.anchoredPosition;
 
         EventTriggerListener.Get(player.gameObject).onPointerClick.AddListener((data) => { OnClickPlayer(data, player); });
         EventTriggerListener.Get(copy1.gameObject).onPointerClick.AddListener((data) => { OnClickCopy1(data, copy1); });

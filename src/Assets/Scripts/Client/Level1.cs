@@ -45,10 +45,10 @@ public class Level1 : LevelBase {
         fire_target = transform.Find("targetf").GetComponent<RectTransform>();
         torchmover = transform.Find("torchmover").GetComponent<RectTransform>();
         fire_bar = transform.Find("bar").gameObject.GetComponent<RectTransform>();
-        mover_start_pos = new Vector2(torchmover.anchoredPosition.x,torchmover.anchoredPosition.y);
-        player_start_pos = new Vector2(m_player.anchoredPosition.x,m_player.anchoredPosition.y);
-        fire_bar_start_max = new Vector2(fire_bar.offsetMax.x,fire_bar.offsetMax.y);
-        fire_base_pos = new Vector2( m_fire.anchoredPosition.x,m_fire.anchoredPosition.y);
+        mover_start_pos = torchmover.anchoredPosition;
+        player_start_pos = m_player.anchoredPosition;
+        fire_bar_start_max = fire_bar.offsetMax;
+        fire_base_pos = m_fire.anchoredPosition;
         EventTriggerListener.Get(m_player.gameObject).onDrag.AddListener((data) => { OnDragPlayer(data, m_player); });
         EventTriggerListener.Get(torchmover.gameObject).onDrag.AddListener((data) => { OnDragTarget(data, torchmover); });
         EventTriggerListener.Get(torchmover.gameObject).onEndDrag.AddListener((data) => { OnDragTargetEnd(data, torchmover); });
@@ -106,10 +106,10 @@ public class Level1 : LevelBase {
         is_first_step_done = false;
         game_state = STATE_NORMAL;
         fire_scale = new Vector3(0.0f,0.0f,1.0f);
-        m_player.anchoredPosition = new Vector2(player_start_pos.x,player_start_pos.y);
-        torchmover.anchoredPosition = new Vector2(mover_start_pos.x,mover_start_pos.y);
-        fire_bar.offsetMax = new Vector2(fire_bar_start_max.x,fire_bar_start_max.y);
-        m_fire.anchoredPosition = new Vector2(fire_base_pos.x,fire_base_pos.y);
+        m_player.anchoredPosition = player_start_pos;
+        torchmover.anchoredPosition = mover_start_pos;
+        fire_bar.offsetMax = fire_bar_start_max;
+        m_fire.anchoredPosition = fire_base_pos;
         fireImage.color = new Color(1.0f,1.0f,1.0f,0.0f);
     }
     protected override void FixedUpdate()

@@ -32,8 +32,7 @@ public class Level37 : LevelBase
             {
                 FControls item = m_Colas[i];
                 RectTransform rect = item.rect;
-                Vector2 v2 = rect.anchoredPosition;
-                item.initialPos = new Vector2(v2.x, v2.y);
+                item.initialPos = rect.anchoredPosition;
 
                 var eventListener = EventTriggerListener.Get(rect.gameObject);
                 if (null != eventListener)

@@ -30,8 +30,7 @@ public class Level38 : LevelBase
         if (null != m_FootBall)
         {
             RectTransform rect = m_FootBall.rect;
-            Vector2 v2 = rect.anchoredPosition;
-            m_FootBall.initialPos = new Vector2(v2.x, v2.y);
+            m_FootBall.initialPos = rect.anchoredPosition;
 
             var eventListener = EventTriggerListener.Get(rect.gameObject);
             if (null != eventListener)

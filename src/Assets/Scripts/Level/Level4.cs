@@ -40,8 +40,8 @@ public class Level4 : LevelBase
         checkzone = transform.Find("5m/checkzone").GetComponent<RectTransform>();
         text1m = transform.Find("1m").GetComponent<RectTransform>();
 
-        this.player_base_pos = new Vector2(player.anchoredPosition.x, player.anchoredPosition.y);
-        this.champion_base_pos = new Vector2(champion.anchoredPosition.x, champion.anchoredPosition.y);
+        this.player_base_pos = player.anchoredPosition;
+        this.champion_base_pos = champion.anchoredPosition;
 
         text5m_img = text5m.GetComponent<Text>();
 
@@ -146,8 +146,8 @@ public class Level4 : LevelBase
 
         //初始化视图
         text5m_img.color = new Color(1, 1, 1, 1);
-        player.anchoredPosition = new Vector2(this.player_base_pos.x, this.player_base_pos.y);
-        champion.anchoredPosition = new Vector2(this.champion_base_pos.x, this.champion_base_pos.y);
+        player.anchoredPosition = this.player_base_pos;
+        champion.anchoredPosition = this.champion_base_pos;
 
     }
 }

@@ -41,10 +41,10 @@ public class Level3 : LevelBase
         player_jumping = transform.Find("player_jumping").GetComponent<RectTransform>();
         bar_target_pos = transform.Find("bar_target").GetComponent<RectTransform>();
         bat_top_pos = transform.Find("toplimit").GetComponent<RectTransform>().anchoredPosition;
-        text5m_base_pos = new Vector2(text5m.anchoredPosition.x, text5m.anchoredPosition.y);
-        text1m_base_pos = new Vector2(text1m.anchoredPosition.x, text1m.anchoredPosition.y);
-        player_jumping_start_pos = new Vector2(player_jumping.anchoredPosition.x, player_jumping.anchoredPosition.y);
-        bar_start_pos = new Vector2(bar.anchoredPosition.x, bar.anchoredPosition.y);
+        text5m_base_pos = text5m.anchoredPosition;
+        text1m_base_pos = text1m.anchoredPosition;
+        player_jumping_start_pos = player_jumping.anchoredPosition;
+        bar_start_pos = bar.anchoredPosition;
         player_img = transform.Find("player").GetComponent<Image>();
         player_jumping_img = player_jumping.GetComponent<Image>();
         m_originalPlayerPos = player.anchoredPosition;
@@ -141,7 +141,7 @@ public class Level3 : LevelBase
         if (Util.RectOverlaps(bar_target_pos, rect))
         {
             isBarReady = true;
-            rect.anchoredPosition = new Vector2(bar_target_pos.anchoredPosition.x, bar_target_pos.anchoredPosition.y);
+            rect.anchoredPosition = bar_target_pos.anchoredPosition;
         }
     }
 
@@ -156,7 +156,7 @@ public class Level3 : LevelBase
                                                                 data.position,
                                                                 data.enterEventCamera,
                                                                 out pos);
-        rect.anchoredPosition = new Vector2(pos.x, pos.y);
+        rect.anchoredPosition = pos;
 
         rect.localScale = new Vector3(1.5f, 1.5f, 1.5f);
     }
@@ -205,7 +205,7 @@ public class Level3 : LevelBase
         text5m.anchoredPosition = text5m_base_pos;
         text1m.anchoredPosition = text1m_base_pos;
         bar.anchoredPosition = bar_start_pos;
-        player_jumping.anchoredPosition = new Vector2(player_jumping_start_pos.x, player_jumping_start_pos.y);
+        player_jumping.anchoredPosition = player_jumping_start_pos;
         player_img.color = new Color(1, 1, 1, 1);
     }
     private void StartPlayJumpingMovie()
@@ -213,7 +213,7 @@ public class Level3 : LevelBase
         this.is_in_playing_state = true;
         this.current_movie_remain_time = this.jumping_time;
         player_jumping_img.color = new Color(1, 1, 1, 1);
-        player_jumping.anchoredPosition = new Vector2(player_jumping_start_pos.x, player_jumping_start_pos.y);
+        player_jumping.anchoredPosition = player_jumping_start_pos;
         player_img.color = new Color(1, 1, 1, 0);
 
     }

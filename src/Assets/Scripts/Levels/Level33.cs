@@ -35,12 +35,10 @@ public class Level33 : LevelBase {
     protected override void Start() {
         EventTriggerListener triggerListener = null;
         if (m_TennisBall != null) {
-            Vector2 anchoredPosition = m_TennisBall.rect.anchoredPosition;
-            m_TennisBall.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_TennisBall.initialPos = m_TennisBall.rect.anchoredPosition;
         }
         if (m_Player != null) {
-            Vector2 anchoredPosition = m_Player.rect.anchoredPosition;
-            m_Player.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Player.initialPos = m_Player.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_Player.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onDrag.AddListener(delegate (PointerEventData eventData) {
@@ -53,8 +51,7 @@ public class Level33 : LevelBase {
             }
         }
         if (m_TennisRacket != null) {
-            Vector2 anchoredPosition = m_TennisRacket.rect.anchoredPosition;
-            m_TennisRacket.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_TennisRacket.initialPos = m_TennisRacket.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_TennisRacket.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onDrag.AddListener(delegate (PointerEventData eventData) {

@@ -25,8 +25,7 @@ public class Level34 : LevelBase {
     protected override void Start() {
         EventTriggerListener triggerListener = null;
         if (m_BasketBall != null) {
-            Vector2 anchoredPosition = m_BasketBall.rect.anchoredPosition;
-            m_BasketBall.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_BasketBall.initialPos = m_BasketBall.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_BasketBall.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onDrag.AddListener(delegate (PointerEventData eventData) {
@@ -39,8 +38,7 @@ public class Level34 : LevelBase {
             }
         }
         if (m_BasketKuang != null) {
-            Vector2 anchoredPosition = m_BasketKuang.rect.anchoredPosition;
-            m_BasketKuang.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_BasketKuang.initialPos = m_BasketKuang.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_BasketKuang.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onDrag.AddListener(delegate (PointerEventData eventData) {

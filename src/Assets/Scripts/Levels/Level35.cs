@@ -23,8 +23,7 @@ public class Level35 : LevelBase {
     protected override void Start() {
         EventTriggerListener triggerListener = null;
         if (m_Money != null) {
-            Vector2 anchoredPosition = m_Money.rect.anchoredPosition;
-            m_Money.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Money.initialPos = m_Money.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_Money.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onBeginDrag.AddListener(delegate (PointerEventData eventData) {
@@ -40,8 +39,7 @@ public class Level35 : LevelBase {
             }
         }
         if (m_Heart != null) {
-            Vector2 anchoredPosition = m_Heart.rect.anchoredPosition;
-            m_Heart.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Heart.initialPos = m_Heart.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_Heart.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onBeginDrag.AddListener(delegate (PointerEventData eventData) {
@@ -57,8 +55,7 @@ public class Level35 : LevelBase {
             }
         }
         if (m_Screen != null) {
-            Vector2 anchoredPosition = m_Screen.rect.anchoredPosition;
-            m_Screen.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Screen.initialPos = m_Screen.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_Screen.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onPointerClick.AddListener(delegate (PointerEventData eventData) {

@@ -32,12 +32,10 @@ public class Level36 : LevelBase {
     protected override void Start() {
         EventTriggerListener triggerListener = null;
         if (m_Basketball != null) {
-            Vector2 anchoredPosition = m_Basketball.rect.anchoredPosition;
-            m_Basketball.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Basketball.initialPos = m_Basketball.rect.anchoredPosition;
         }
         if (m_Tool != null) {
-            Vector2 anchoredPosition = m_Tool.rect.anchoredPosition;
-            m_Tool.initialPos = new Vector2(anchoredPosition.x, anchoredPosition.y);
+            m_Tool.initialPos = m_Tool.rect.anchoredPosition;
             triggerListener = EventTriggerListener.Get(m_Tool.rect.gameObject);
             if (triggerListener != null) {
                 triggerListener.onPointerDown.AddListener(delegate (PointerEventData eventData) {

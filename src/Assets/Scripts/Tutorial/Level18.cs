@@ -38,7 +38,7 @@ public class Level18 : LevelBase
             trigger.onPointerDown.AddListener((data) => { this.OnPointerDown(data, rect); });
             trigger.onDrag.AddListener((data) => { this.OnDrag(data, rect);});
             trigger.onPointerUp.AddListener((data) => { this.OnPointerUp(data, rect); });
-            initialPos.Add(new Vector2(rect.anchoredPosition.x, rect.anchoredPosition.y));
+            initialPos.Add(rect.anchoredPosition);
         }
         SavePos();
         base.Start();
@@ -99,7 +99,7 @@ public class Level18 : LevelBase
         {
             for (int i = 0; i < words.Count; i++)
             {
-                words[i].anchoredPosition = new Vector2(initialPos[i].x, initialPos[i].y);
+                words[i].anchoredPosition = initialPos[i];
             }
         }
     }

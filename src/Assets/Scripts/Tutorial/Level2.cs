@@ -29,8 +29,8 @@ public class Level2 : LevelBase
         player = transform.Find("player").GetComponent<RectTransform>();
         target = transform.Find("target").GetComponent<RectTransform>();
 
-        player_star_pos = new Vector2(player.anchoredPosition.x, player.anchoredPosition.y);
-        target_start_pos = new Vector2(target.anchoredPosition.x, target.anchoredPosition.y);
+        player_star_pos = player.anchoredPosition;
+        target_start_pos = target.anchoredPosition;
 
 
 
@@ -50,8 +50,8 @@ public class Level2 : LevelBase
     protected override void Restart()
     {
         base.Restart();
-        player.anchoredPosition = new Vector2(player_star_pos.x, player_star_pos.y);
-        target.anchoredPosition = new Vector2(target_start_pos.x, target_start_pos.y);
+        player.anchoredPosition = player_star_pos;
+        target.anchoredPosition = target_start_pos;
     }
 
     protected override void OnDestroy()

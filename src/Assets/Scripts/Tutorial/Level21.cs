@@ -37,8 +37,7 @@ public class Level21 : LevelBase
     {
         if (m_ScreenTouch != null)
         {
-            var pos = m_ScreenTouch.rect.anchoredPosition;
-            m_ScreenTouch.initialPos = new Vector2(pos.x,pos.y);
+            m_ScreenTouch.initialPos = m_ScreenTouch.rect.anchoredPosition;
             var trigger = EventTriggerListener.Get(m_ScreenTouch.rect.gameObject);
             if (trigger != null)
             {
@@ -69,8 +68,7 @@ public class Level21 : LevelBase
 
 		if (m_Group2Hero != null)
 		{
-            var pos = m_Group2Hero.rect.anchoredPosition;
-            m_Group2Hero.initialPos = new Vector2(pos.x, pos.y);
+            m_Group2Hero.initialPos = m_Group2Hero.rect.anchoredPosition;
 			var trigger = EventTriggerListener.Get(m_Group2Hero.rect.gameObject);
 			if (trigger != null)
 			{

@@ -44,8 +44,7 @@ public class Level25 : LevelBase
         for (int i = 0; i < m_Controls.Count; i++)
         {
             var rect = m_Controls[i].rect;
-            var pos = m_Controls[i].rect.anchoredPosition;
-            m_Controls[i].initialPos = new Vector2(pos.x, pos.y);
+            m_Controls[i].initialPos = m_Controls[i].rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(m_Controls[i].rect.gameObject);
             if (listener != null)

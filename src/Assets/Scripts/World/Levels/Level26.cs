@@ -29,8 +29,7 @@ public class Level26 : LevelBase
         EventTriggerListener listener = null;
         if (m_Player != null && m_Player.rect != null)
         {
-            var pos = m_Player.rect.anchoredPosition;
-            m_Player.initialPos = new Vector2(pos.x, pos.y);
+            m_Player.initialPos = m_Player.rect.anchoredPosition;
             m_BeginRot = m_Player.rect.rotation.eulerAngles;
 
             listener = EventTriggerListener.Get(m_Player.rect.gameObject);
@@ -43,7 +42,7 @@ public class Level26 : LevelBase
 
         if (m_FuZhu != null)
         {
-            m_FuZhu.initialPos = new Vector2(m_FuZhu.rect.anchoredPosition.x, m_FuZhu.rect.anchoredPosition.y);
+            m_FuZhu.initialPos = m_FuZhu.rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(m_FuZhu.rect.gameObject);
             if (listener != null)

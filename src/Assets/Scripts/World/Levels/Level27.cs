@@ -30,8 +30,7 @@ public class Level27 : LevelBase
 
         if (m_LeftScore != null && m_LeftScore.rect != null)
         {
-            var pos = m_LeftScore.rect.anchoredPosition;
-            m_LeftScore.initialPos = new Vector2(pos.x, pos.y);
+            m_LeftScore.initialPos = m_LeftScore.rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(m_LeftScore.rect.gameObject);
             if (listener != null)
@@ -45,7 +44,7 @@ public class Level27 : LevelBase
 
         if (m_CountDown != null)
         {
-            m_CountDown.initialPos = new Vector2(m_CountDown.rect.anchoredPosition.x, m_CountDown.rect.anchoredPosition.y);
+            m_CountDown.initialPos = m_CountDown.rect.anchoredPosition;
             listener = EventTriggerListener.Get(m_CountDown.rect.gameObject);
             if (listener != null)
             {

@@ -46,8 +46,7 @@ public class Level28 : LevelBase
 
         if (m_Player != null && m_Player.rect != null)
         {
-            var pos = m_Player.rect.anchoredPosition;
-            m_Player.initialPos = new Vector2(pos.x, pos.y);
+            m_Player.initialPos = m_Player.rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(m_Player.rect.gameObject);
             if (listener != null)

@@ -56,8 +56,7 @@ public class Level29 : LevelBase
 
         for (int i = 0; i < m_Baozi.Count; i++)
         {
-            var pos = m_Baozi[i].rect.anchoredPosition;
-            m_Baozi[i].initialPos = new Vector2(pos.x, pos.y);
+            m_Baozi[i].initialPos = m_Baozi[i].rect.anchoredPosition;
 
             listener = EventTriggerListener.Get(m_Baozi[i].rect.gameObject);
             var rect = m_Baozi[i].rect;
