@@ -85,7 +85,7 @@ public class SaveLoadManager
         {
             for (int i = 1; i <= 49; i++)
             {
-                if (i <= 4)
+                if (i <= GameConfig.OPENED_LEVELS_MAX)
                 {
                     states.Add(new FLevelState(i, ELevelState.unlock));
                 }

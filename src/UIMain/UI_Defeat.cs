@@ -38,7 +38,7 @@ public class UI_Defeat : UI_Base {
         }
 
         nativeAdsRect = transform.Find("root/txt_content/Image").GetComponent<RectTransform>();
-        if (ZeusSDK.includeAD() && ZeusSDK.hasNativeAd("failed")) {
+        if (ZeusSDK.includeAD() && ZeusSDK.hasNativeAd(AdManager.NATIVE_AD_DEFEAT)) {
             nativeAdsRect.gameObject.SetActive(true);
 
             Rect rect;

@@ -28,7 +28,7 @@ public class Level5 : LevelBase
 
     private void OnClickGood()
     {
-        if (ZeusSDK.switchState("showMarket"))
+        if (ZeusSDK.switchState(ZeusSDK.SWITCH_MARKET))
         {
             ZeusSDK.gotoMarket();
         }

@@ -52,7 +52,7 @@ public class UI_GeneralTip : UI_Base
     {
         string level = string.Format("level_{0}", lvl_id);
         string subtask = string.Format("reward_video_{0}", step);
-        Submit.SubmitCustomCalcu("reward_video_detail", level, subtask, 1);
+        Submit.SubmitCustomCalcu(Submit.EVENT_SEE_TIP_DETAIL, level, subtask, 1);
     }
 
     public void ShowTips(object param = null)

@@ -96,7 +96,7 @@ public class AdManager {
 			return;
 		}
 
-        if (ZeusSDK.switchState("incentive_ad"))
+        if (ZeusSDK.switchState(ZeusSDK.SWITCH_REWARD_ADS))
         {
             if (ZeusSDK.includeAD() && hasRewardVideo)
             {
@@ -123,7 +123,7 @@ public class AdManager {
 			return;
 		}
 
-        if (ZeusSDK.switchState("incentive_ad"))
+        if (ZeusSDK.switchState(ZeusSDK.SWITCH_REWARD_ADS))
         {
             if (ZeusSDK.includeAD() && hasRewardVideo)
             {

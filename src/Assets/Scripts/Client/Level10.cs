@@ -49,7 +49,7 @@ public class Level10 : LevelBase
     }
 
     void OnClickComment() {
-        if (ZeusSDK.switchState("showMarket")) {
+        if (ZeusSDK.switchState(ZeusSDK.SWITCH_MARKET)) {
             ZeusSDK.gotoMarket();
         } else {
             Victory();

@@ -70,7 +70,7 @@ public class GameManager : MonoBehaviour
         {
             CancelInvoke("ShowNoActionInterstitial");
 
-            Invoke("ShowNoActionInterstitial", 30f);
+            Invoke("ShowNoActionInterstitial", AdManager.INTERSTITIAL_INTERNAL_NO_ACTION);
         }
     }
 
@@ -116,7 +116,7 @@ public class GameManager : MonoBehaviour
 
     public void UnlockNextLevel()
     {
-        if(latestNotPassedLevel > 4)
+        if(latestNotPassedLevel > GameConfig.OPENED_LEVELS_MAX)
         {
 
             int nextLevel = m_CurrentLevel + 1;
@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour
             nextLevel = latestlevel;
         }
 
-        if(latestlevel <= 4)
+        if(latestlevel <= GameConfig.OPENED_LEVELS_MAX)
         {
             if(latestlevel == nextLevel)
             {
@@ -207,8 +207,8 @@ public class GameManager : MonoBehaviour
     public void SkipLevel()
     {
         string section = string.Format("level_{0}",m_CurrentLevel);
-        string event_type = "skip_level";
-        Submit.SubmitCustomCalcu("reward_video_detail", section, event_type, 1);
+        string event_type = Submit.EVENT_SKIP_LEVEL;
+        Submit.SubmitCustomCalcu(Submit.EVENT_SEE_TIP_DETAIL, section, event_type, 1);
 
         OnLevelSuccess(true);
         LoadNextLevel();
