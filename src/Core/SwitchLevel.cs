@@ -86,7 +86,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
     }
 
     public GameObject Spawn() {
-        GameObject obj = Instantiate(levelTemplate) as GameObject;
+        GameObject obj = Instantiate(levelTemplate);
         Transform t = obj.transform;
         t.SetParent(levelTemplate.transform.parent);
         t.localPosition = Vector3.zero;
@@ -155,7 +155,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
 
         for (int i = 0; i < levels.Count; i++) {
             RectTransform r = levels[i].GetComponent<RectTransform>();
-            float p = (float)i - current;
+            float p = i - current;
 
             if (i == current) {
                 if (i != curTop) {

@@ -19,7 +19,7 @@ public class FLevel
             levelId = _levelId;
             prefab = _prefab;
             levelIcon = _icon;
-            isUseProp = useProp == 1 ? true : false;
+            isUseProp = useProp == 1;
         }
     }
 

@@ -79,7 +79,6 @@ public class SaveLoadManager
     public static void readLevelState()
     {
         states = new List<FLevelState>();
-        states.Clear();
         string str = PlayerPrefs.GetString(ConStr.level_states, "");
         if (string.IsNullOrEmpty(str))
         {

@@ -56,8 +56,7 @@ public class SoundManager : MonoBehaviour
 
     SoundInfo _GetSoundInfo(string name)
     {
-        SoundInfo sound;
-        sound = _GetOldSound(name);
+        SoundInfo sound = _GetOldSound(name);
         if (sound != null) return sound;
         AudioClip clip = _LoadClip(name);
         for (int i = sounds.Count - 1; i >= 0; i--)

@@ -71,7 +71,7 @@ public class Level41 : LevelBase
         if (m_RecordClip == null)
         {
             Microphone.End(device);
-            m_RecordClip = Microphone.Start(device, true, MAX_RECORD_TIME, (int)16000);
+            m_RecordClip = Microphone.Start(device, true, MAX_RECORD_TIME, 16000);
         }
 
         if (this.GetVolume() > MAX_VALUME)

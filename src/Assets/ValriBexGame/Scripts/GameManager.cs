@@ -134,8 +134,6 @@ public class GameManager : MonoBehaviour
         get
         {
             int aimLevel = 1;
-
-            aimLevel = 1;
             for (; aimLevel <= 49; aimLevel++)
             {
                 if (SaveLoadManager.getLevelState(aimLevel) != ELevelState.victory)
