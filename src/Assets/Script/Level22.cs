@@ -109,15 +109,15 @@ public class Level22 : LevelBase
         m_DragObjs.TryGetValue(curObj.name, out item);
         if (item == null && bAdd)
         {
-            FDragItem test = new FDragItem();
-            test.obj = curObj;
-            test.offset = curObj.transform.position - Camera.main.ScreenToWorldPoint(eventData.position);
+            FDragItem newItem = new FDragItem();
+            newItem.obj = curObj;
+            newItem.offset = curObj.transform.position - Camera.main.ScreenToWorldPoint(eventData.position);
             Vector2 pos = Vector2.zero;
             if (RectTransformUtility.ScreenPointToLocalPointInRectangle(rt_canvas, eventData.position, eventData.enterEventCamera, out pos))
             {
-                test.offset = curObj.GetComponent<RectTransform>().anchoredPosition - pos;
+                newItem.offset = curObj.GetComponent<RectTransform>().anchoredPosition - pos;
             }
-            m_DragObjs.Add(curObj.name, test);
+            m_DragObjs.Add(curObj.name, newItem);
         }
         else
         {

@@ -103,17 +103,17 @@ public class Level12 : LevelBase
         {
             if (rect == left)
             {
-                float a = box.offsetMin.x - localPos.x;
-                box.sizeDelta = new Vector2(box.sizeDelta.x + a, box.sizeDelta.y);
-                box.anchoredPosition = new Vector2(box.anchoredPosition.x - a * 0.5f, box.anchoredPosition.y);
+                float grow = box.offsetMin.x - localPos.x;
+                box.sizeDelta = new Vector2(box.sizeDelta.x + grow, box.sizeDelta.y);
+                box.anchoredPosition = new Vector2(box.anchoredPosition.x - grow * 0.5f, box.anchoredPosition.y);
                 left.anchoredPosition = Vector2.zero;
             }
 
             if (rect == right)
             {
-                float a = localPos.x - box.offsetMax.x;
-                box.sizeDelta = new Vector2(box.sizeDelta.x + a, box.sizeDelta.y);
-                box.anchoredPosition = new Vector2(box.anchoredPosition.x + a * 0.5f, box.anchoredPosition.y);
+                float grow = localPos.x - box.offsetMax.x;
+                box.sizeDelta = new Vector2(box.sizeDelta.x + grow, box.sizeDelta.y);
+                box.anchoredPosition = new Vector2(box.anchoredPosition.x + grow * 0.5f, box.anchoredPosition.y);
                 right.anchoredPosition = Vector2.zero;
             }
         }
@@ -141,8 +141,8 @@ public class Level12 : LevelBase
                         Defeat();
                         return;
                     }
-                    FChangeScale m = new FChangeScale(rect);
-                    listChangeScale.Add(m);
+                    FChangeScale changeScale = new FChangeScale(rect);
+                    listChangeScale.Add(changeScale);
                     count++;
                 }
                 break;

@@ -102,8 +102,8 @@ public class Level14 : LevelBase
     void OnSure()
     {
         int red = n_Score[0] * 10 + n_Score[1];
-        int blak = n_Score[2] * 10 + n_Score[3];
-        if(red == ScoreRed && blak == ScoreBlack)
+        int black = n_Score[2] * 10 + n_Score[3];
+        if(red == ScoreRed && black == ScoreBlack)
         {
             Victory();
             return;

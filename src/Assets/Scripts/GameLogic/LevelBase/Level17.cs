@@ -7,7 +7,7 @@ public class Level17 : LevelBase
 {
     int rightIndex = 3;
 
-    List<int> SetImage = new List<int>();
+    List<int> setImageIndexes = new List<int>();
     List<Button> m_Btns;
     RectTransform rect;
     bool isPortraitUpsideDown;
@@ -104,9 +104,9 @@ public class Level17 : LevelBase
         }
 
 
-        if(moveCount > 10 && SetImage.Contains(index) == false)
+        if(moveCount > 10 && setImageIndexes.Contains(index) == false)
         {
-            SetImage.Add(index);
+            setImageIndexes.Add(index);
             if (index == rightIndex)
             {
                 isShow = true;
@@ -133,7 +133,7 @@ public class Level17 : LevelBase
         isMoveRight = false;
         moveCount = 0;
         rightIndex = Random.Range(0, 4);
-        SetImage.Clear();
+        setImageIndexes.Clear();
         for (int i = 0; i < 4;i++ )
         {
             Transform go = transform.Find(i.ToString());
