@@ -23,7 +23,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
     private Vector2 center = Vector2.zero;
 
     public float recoveryTime = 0.2f;
-    private float elapesTime;
+    private float elapsedTime;
 
     private int curTop = -1;
 
@@ -126,7 +126,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
     public void OnEndDrag(PointerEventData data) {
         if (levels.Count == 0)
             return;
-        elapesTime = 0;
+        elapsedTime = 0;
         isRecovery = true;
         isDraging = false;
         recoveryCurrent = current;
@@ -212,10 +212,10 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
 
     void Update() {
         if (isRecovery) {
-            elapesTime += Time.deltaTime;
-            current = Mathf.Lerp(recoveryCurrent, recoveryNext, elapesTime / recoveryTime);
+            elapsedTime += Time.deltaTime;
+            current = Mathf.Lerp(recoveryCurrent, recoveryNext, elapsedTime / recoveryTime);
 
-            if (elapesTime >= recoveryTime) {
+            if (elapsedTime >= recoveryTime) {
                 current = recoveryNext;
                 isRecovery = false;
             }
@@ -231,7 +231,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
             onClickLevel(levelId);
     }
 
-    public void ReflashLevel() {
+    public void RefreshLevel() {
         for (int i = 0; i < levelsLock.Count; i++) {
             levelsLock[i].Refresh();
         }
@@ -338,7 +338,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
         SoundManager.PlayClickSound();
 
         if (current - 1 >= 0) {
-            elapesTime = 0;
+            elapsedTime = 0;
             recoveryCurrent = current;
             current--;
             recoveryNext = current;
@@ -353,7 +353,7 @@ public class SwitchLevel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
         SoundManager.PlayClickSound();
 
         if (current + 1 < levels.Count) {
-            elapesTime = 0;
+            elapsedTime = 0;
             recoveryCurrent = current;
             current++;
             recoveryNext = current;

@@ -12,7 +12,7 @@ public class Level42 : LevelBase
     private Transform trans_tiaoban;
     private RectTransform trans_player;
     private int shakeCount;
-    private Vector3 m_detalAcceleration;
+    private Vector3 m_deltaAcceleration;
     private Vector3 m_oldAcceleration;
     private Vector3 m_newAcceleration;
     private uint timerId;
@@ -78,9 +78,9 @@ public class Level42 : LevelBase
     void CheckVibrate()
     {
         m_newAcceleration = Input.acceleration;
-        m_detalAcceleration = m_newAcceleration - m_oldAcceleration;
+        m_deltaAcceleration = m_newAcceleration - m_oldAcceleration;
         m_oldAcceleration = m_newAcceleration;
-        if (m_detalAcceleration.x > m_checkValue || m_detalAcceleration.y > m_checkValue || m_detalAcceleration.z > m_checkValue)
+        if (m_deltaAcceleration.x > m_checkValue || m_deltaAcceleration.y > m_checkValue || m_deltaAcceleration.z > m_checkValue)
         {
             shakeCount++;
         }

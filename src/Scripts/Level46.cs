@@ -15,10 +15,10 @@ public class Level46 : LevelBase
     private bool isMove;
     private AudioClip m_RecordClip;
     private int MAX_RECORD_TIME = 10;
-    private float MAX_VALUME = 0.4f;
+    private float MAX_VOLUME = 0.4f;
     private float MAX_TIME = 1.5f;
     private string device;
-    private float elapesTime;
+    private float elapsedTime;
     private bool isMoveRight;
     private bool isMoveLeft;
     private int moveCount;
@@ -57,16 +57,16 @@ public class Level46 : LevelBase
             m_RecordClip = Microphone.Start(device, true, MAX_RECORD_TIME, 16000);
         }
 
-        if (GetVolume() > MAX_VALUME)
+        if (GetVolume() > MAX_VOLUME)
         {
-            elapesTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
         }
         else
         {
-            elapesTime = 0f;
+            elapsedTime = 0f;
         }
 
-        if (elapesTime > MAX_TIME)
+        if (elapsedTime > MAX_TIME)
         {
             if (!isRotateBall || !isFixed)
             {
@@ -203,7 +203,7 @@ public class Level46 : LevelBase
         isMoveLeft = false;
         isFixed = false;
         moveCount = 0;
-        elapesTime = 0f;
+        elapsedTime = 0f;
         isResult = false;
         img_ball.sprite = ResourcesManager.Instance.Load<Sprite>("Artwork/ui/ui_zuqiudaqi2");
         img_ball.SetNativeSize();

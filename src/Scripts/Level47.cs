@@ -17,8 +17,8 @@ public class Level47 : LevelBase
 
     private AudioClip m_RecordClip;
     private int MAX_RECORD_TIME = 10;
-    private float MAX_VALUME = 0.5f;
-    private float MIN_VALUME = 0.1f;
+    private float MAX_VOLUME = 0.5f;
+    private float MIN_VOLUME = 0.1f;
     private float MAX_TIME = 10f;
     private string device;
     private bool isResult;
@@ -107,7 +107,7 @@ public class Level47 : LevelBase
         }
 
         float volume = GetVolume();
-        if (!isRun && volume > MAX_VALUME)
+        if (!isRun && volume > MAX_VOLUME)
         {
             isRun = true;
             if (!isLeft)
@@ -129,7 +129,7 @@ public class Level47 : LevelBase
                 return;
             }
         }
-        else if (isRun && volume < MAX_VALUME)
+        else if (isRun && volume < MAX_VOLUME)
         {
             isRun = false;
         }

@@ -48,7 +48,7 @@ public class PlayerInfo
     /// <summary>
     /// 使用一次继续游戏的机会，没有机会时返回 false
     /// </summary>
-    public bool CheckContineLevel()
+    public bool CheckContinueLevel()
     {
         int count = PlayerPrefs.GetInt(ConStr.continue_count, MAX_CONTINUE_COUNT);
         if (count <= 0)

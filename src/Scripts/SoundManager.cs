@@ -140,7 +140,7 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    public static void SotpBg()
+    public static void StopBg()
     {
         if (_ins != null)
         {

@@ -53,7 +53,7 @@ public class Submit
         PassLevel(ParseLevelId(level_id));
     }
 
-    public static void CotinueLevel()
+    public static void ContinueLevel()
     {
         Debug.LogWarning("continue:: continue level ");
         ZeusSDK.submit(EVENT_CONTINUE_LEVEL);

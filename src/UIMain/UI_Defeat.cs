@@ -54,7 +54,7 @@ public class UI_Defeat : UI_Base {
 
     private void OnClickRetryBtn() {
         AdManager.instance.HideNativeAd();
-        Submit.CotinueLevel();
+        Submit.ContinueLevel();
         SoundManager.PlayClickSound();
 
         UIManager.ins.Close<UI_Defeat>();

@@ -152,7 +152,7 @@ public class UI_Fight : UI_Base
         if (state)
             SoundManager.PlayBg();
         else
-            SoundManager.SotpBg();
+            SoundManager.StopBg();
     }
 
     void OnClickRemoveAdsBtn()

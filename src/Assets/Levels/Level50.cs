@@ -18,13 +18,13 @@ public class Level50 : LevelBase
 
         var listener = EventTriggerListener.Get(rect_shou.gameObject);
         listener.onPointerDown.AddListener((data) => { OnPointerDown(data, rect_shou); });
-        listener.onDrag.AddListener((data) => { OnDarg(data, rect_shou); });
+        listener.onDrag.AddListener((data) => { OnDrag(data, rect_shou); });
         listener.onPointerUp.AddListener((data) => { OnPointerUp(data, rect_shou); });
         m_Listeners.Add(listener);
 
         listener = EventTriggerListener.Get(rect_kongfu.gameObject);
         listener.onPointerDown.AddListener((data) => { OnPointerDown(data, rect_kongfu); });
-        listener.onDrag.AddListener((data) => { OnDarg(data, rect_kongfu); });
+        listener.onDrag.AddListener((data) => { OnDrag(data, rect_kongfu); });
         listener.onPointerUp.AddListener((data) => { OnPointerUp(data, rect_kongfu); });
         m_Listeners.Add(listener);
 
@@ -43,7 +43,7 @@ public class Level50 : LevelBase
         RectTransformUtility.ScreenPointToLocalPointInRectangle(rect_root, data.position, data.enterEventCamera, out uiPos);
         offset = r.anchoredPosition - uiPos;
     }
-    void OnDarg(PointerEventData data, RectTransform r)
+    void OnDrag(PointerEventData data, RectTransform r)
     {
         isMove = true;
         Vector2 uiPos = Vector2.zero;

@@ -75,15 +75,15 @@ public class Level24 : LevelBase
 
         if (m_RecordControls != null && m_RecordControls.rect != null)
         {
-            var recrod_rect = m_RecordControls.rect;
+            var record_rect = m_RecordControls.rect;
             m_RecordControls.initialPos = m_RecordControls.rect.anchoredPosition;
 
-            listener = EventTriggerListener.Get(recrod_rect.gameObject);
+            listener = EventTriggerListener.Get(record_rect.gameObject);
             if (listener != null)
             {
-                listener.onPointerClick.AddListener((eventData) => { OnPointerClick(recrod_rect, eventData); });
-                listener.onDrag.AddListener((eventData) => { OnDrag(recrod_rect, eventData); });
-                listener.onEndDrag.AddListener((eventData) => { OnEndDrag(recrod_rect, eventData); });
+                listener.onPointerClick.AddListener((eventData) => { OnPointerClick(record_rect, eventData); });
+                listener.onDrag.AddListener((eventData) => { OnDrag(record_rect, eventData); });
+                listener.onEndDrag.AddListener((eventData) => { OnEndDrag(record_rect, eventData); });
                 m_Listeners.Add(listener);
             }
         }

@@ -32,15 +32,15 @@ public class LevelBase : MonoBehaviour {
 
     void Awake()
     {
-        var designResoulution = new Vector2(720, 1280);
-        var height = designResoulution.x*UnityEngine.Screen.height/UnityEngine.Screen.width;
-        GetComponent<RectTransform>().sizeDelta = new Vector2(designResoulution.x, height);
+        var designResolution = new Vector2(720, 1280);
+        var height = designResolution.x*UnityEngine.Screen.height/UnityEngine.Screen.width;
+        GetComponent<RectTransform>().sizeDelta = new Vector2(designResolution.x, height);
     }
 
 	protected virtual void Start () {
 		m_Listeners.Clear ();
 		is_game_running = true;
-        GameEvent.Add(eEventName.ShowGameTip, OnRecievedShowTipEvent, false);
+        GameEvent.Add(eEventName.ShowGameTip, OnReceivedShowTipEvent, false);
         GameEvent.Add(eEventName.RestartGame, NtfRestartGame, false);
         m_bIsVictory = false;
         Restart();
@@ -66,7 +66,7 @@ public class LevelBase : MonoBehaviour {
 				}
 			}
 		}
-        GameEvent.Remove(eEventName.ShowGameTip, OnRecievedShowTipEvent);
+        GameEvent.Remove(eEventName.ShowGameTip, OnReceivedShowTipEvent);
         GameEvent.Remove(eEventName.RestartGame, NtfRestartGame);
     }
 
@@ -108,7 +108,7 @@ public class LevelBase : MonoBehaviour {
 		ShowResult (true);
 	}
 
-	protected virtual void OnRecievedShowTipEvent(params object[] param){
+	protected virtual void OnReceivedShowTipEvent(params object[] param){
         m_nNextTipStep = m_nNextTipStep <= MAX_TIP_AMOUNT ? m_nNextTipStep : 1;
         var tipData = new FGeneralTipParam(Localization.Instance.Get(string.Format("level{0}.step{1}",GameManager.Instance.realLevelId, 1)),
             Localization.Instance.Get(string.Format("level{0}.step{1}", GameManager.Instance.realLevelId, 2)),
@@ -147,7 +147,7 @@ public class LevelBase : MonoBehaviour {
             SaveLoadManager.setLevelState(GameManager.Instance.CurrentLevel, ELevelState.victory);
             if (UIManager.ins.HasOpened<UI_Level>())
             {
-                UIManager.ins.GetView<UI_Level>().switchLevel.ReflashLevel();
+                UIManager.ins.GetView<UI_Level>().switchLevel.RefreshLevel();
             }
             Submit.PassLevel(GameManager.Instance.CurrentLevel);
             AdManager.instance.ShowSuccessInterstitial();

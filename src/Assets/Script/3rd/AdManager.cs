@@ -76,7 +76,7 @@ public class AdManager {
 		ZeusSDK.Init ();
 
 		ZeusCallback.Instance.onZeusInited.AddListener (OnZeusAdInited);
-        ZeusCallback.Instance.onAresAdReward.AddListener(OnZeusAdReaward);
+        ZeusCallback.Instance.onAresAdReward.AddListener(OnZeusAdReward);
 		ZeusCallback.Instance.onAresPaySdkInited.AddListener(OnZeusPaySdkInited);
 		ZeusCallback.Instance.onAresPay.AddListener(OnZeusPay);
 		ZeusCallback.Instance.onAresCheckPay.AddListener(OnZeusCheckPay);
@@ -109,7 +109,7 @@ public class AdManager {
         }
         else
         {
-            OnZeusAdReaward(AD_REVIVE);
+            OnZeusAdReward(AD_REVIVE);
         }
 	}
 
@@ -135,7 +135,7 @@ public class AdManager {
                 UIManager.ins.Open<UI_More>(Localization.Instance.Get("loading_ads"));
             }
         }
-        else { isSkipLevelReward = true; OnZeusAdReaward(AD_REVIVE); }
+        else { isSkipLevelReward = true; OnZeusAdReward(AD_REVIVE); }
 	}
 
 	private void OnZeusPaySdkInited (string result) {
@@ -243,7 +243,7 @@ public class AdManager {
         Debug.LogWarningFormat("zeus opened {0}", result);
     }
 
-	private void OnZeusAdReaward (string result) {
+	private void OnZeusAdReward (string result) {
 		if (!string.IsNullOrEmpty (result)) {
 			Debug.LogWarningFormat ("On zeus ad reaward with event type:: {0}", result);
 			

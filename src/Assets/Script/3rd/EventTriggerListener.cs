@@ -20,7 +20,7 @@ public class EventTriggerListener : EventTrigger {
         return listener;
     }
 
-    #region PointerEvnets
+    #region PointerEvents
 
     /// <summary>
     /// 移除所有事件

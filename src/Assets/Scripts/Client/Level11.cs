@@ -158,22 +158,22 @@ public class Level11 : LevelBase
     List<FChangeScale> listChangeScale = new List<FChangeScale>();
 
     protected class FChangeScale {
-        float elapesTime;
+        float elapsedTime;
         Transform trans;
         public bool isChanging;
         const float totalTime = 0.2f;
         public FChangeScale(Transform t) {
             trans = t;
             isChanging = true;
-            elapesTime = 0f;
+            elapsedTime = 0f;
         }
         public bool Update(float deltaTime) {
             if (!isChanging) {
                 return false;
             }
 
-            elapesTime += deltaTime;
-            float ss = Mathf.Lerp(1f,0f,elapesTime/totalTime);
+            elapsedTime += deltaTime;
+            float ss = Mathf.Lerp(1f,0f,elapsedTime/totalTime);
             trans.localScale = Vector3.one*ss;
             if (ss<0.1f) {
                 isChanging = false;

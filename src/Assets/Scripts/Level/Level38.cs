@@ -21,9 +21,9 @@ public class Level38 : LevelBase
 
 
     private int MAX_RECORD_TIME = 100;
-    private float MAX_VALUME = 0.5f;
+    private float MAX_VOLUME = 0.5f;
     private float MAX_TIME = 0.5f;
-    private float elapesTime;
+    private float elapsedTime;
 
     protected override void Start()
     {
@@ -115,16 +115,16 @@ public class Level38 : LevelBase
                 m_RecordClip = Microphone.Start(device, false, MAX_RECORD_TIME, 16000);
             }
 
-            if (this.Volume >= MAX_VALUME)
+            if (this.Volume >= MAX_VOLUME)
             {
-                elapesTime += Time.deltaTime;
+                elapsedTime += Time.deltaTime;
             }
             else
             {
-                elapesTime = 0;
+                elapsedTime = 0;
             }
 
-            if (elapesTime >= MAX_TIME)
+            if (elapsedTime >= MAX_TIME)
             {
                 bIsAllowShootDoor = true;
             }

@@ -10,9 +10,9 @@ public class Level41 : LevelBase
     private string device;
 
     private int MAX_RECORD_TIME = 10;
-    private float MAX_VALUME = 0.4f;
+    private float MAX_VOLUME = 0.4f;
     private float MAX_TIME = 1.5f;
-    private float elapesTime;
+    private float elapsedTime;
     private bool isResult;
 
     protected override void Start()
@@ -74,15 +74,15 @@ public class Level41 : LevelBase
             m_RecordClip = Microphone.Start(device, true, MAX_RECORD_TIME, 16000);
         }
 
-        if (this.GetVolume() > MAX_VALUME)
+        if (this.GetVolume() > MAX_VOLUME)
         {
-            elapesTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
         }
         else
         {
-            elapesTime = 0;
+            elapsedTime = 0;
         }
-        if (elapesTime > MAX_TIME)
+        if (elapsedTime > MAX_TIME)
         {
 
             Image image = this.transform.Find("football").GetComponent<Image>();
@@ -139,6 +139,6 @@ public class Level41 : LevelBase
 
         isResult = false;
 
-        elapesTime = 0;
+        elapsedTime = 0;
     }
 }

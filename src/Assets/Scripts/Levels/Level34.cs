@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 public class Level34 : LevelBase {
-    private float MAX_MOVE_DISTANE = 1000.0f;
+    private float MAX_MOVE_DISTANCE = 1000.0f;
     [SerializeField]
     private FControls m_BasketBall;
     [SerializeField]
@@ -94,7 +94,7 @@ public class Level34 : LevelBase {
                     if (Util.RectOverlaps(m_BasketKuang.rect, m_BasketBall.rect, true) == true && isHeight == true) {
                         m_bIsPlaying = false;
                         Victory();
-                    } else if (m_fMoveDis >= MAX_MOVE_DISTANE) {
+                    } else if (m_fMoveDis >= MAX_MOVE_DISTANCE) {
                         m_bIsPlaying = false;
                         Defeat();
                     }

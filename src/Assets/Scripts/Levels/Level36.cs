@@ -157,7 +157,7 @@ public class Level36 : LevelBase {
             return;
         }
         float deltaY = Time.deltaTime * 400;
-        Vector2 postion = m_Tool.rect.anchoredPosition;
+        Vector2 position = m_Tool.rect.anchoredPosition;
         moveDis += deltaY;
         if(moveDis > 100) {
             if (isDown == true) {
@@ -167,19 +167,19 @@ public class Level36 : LevelBase {
             moveDis = 0;
         }
         if (isDown == false) {
-            postion.y += deltaY;
+            position.y += deltaY;
         } else {
-            postion.y -= deltaY;
+            position.y -= deltaY;
         }
-        m_Tool.rect.anchoredPosition = postion;
+        m_Tool.rect.anchoredPosition = position;
     }
 
     private void MoveLanqiu() {
         float deltaY = Time.deltaTime * 400;
-        Vector2 postion = m_Basketball.rect.anchoredPosition;
-        postion.y -= deltaY;
-        m_Basketball.rect.anchoredPosition = postion;
-        if(postion.y < -250) {
+        Vector2 position = m_Basketball.rect.anchoredPosition;
+        position.y -= deltaY;
+        m_Basketball.rect.anchoredPosition = position;
+        if(position.y < -250) {
             Victory();
         }
     }

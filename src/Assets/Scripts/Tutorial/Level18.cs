@@ -15,7 +15,7 @@ public class Level18 : LevelBase
     private Vector2 pos_green;
     List<Vector2> initialPos = new List<Vector2>();
     List<RectTransform> words = new List<RectTransform>();
-    float elapesTime;
+    float elapsedTime;
     bool isVictory;
 
     void SavePos()
@@ -72,8 +72,8 @@ public class Level18 : LevelBase
             return;
         if (Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown)
         {
-            elapesTime += Time.deltaTime;
-            if (elapesTime >= FixedTime)
+            elapsedTime += Time.deltaTime;
+            if (elapsedTime >= FixedTime)
             {
                 var temp = this.redRect.anchoredPosition;
                 this.redRect.anchoredPosition = this.greenRect.anchoredPosition;
@@ -84,14 +84,14 @@ public class Level18 : LevelBase
         }
         else
         {
-            elapesTime = 0f;
+            elapsedTime = 0f;
         }
     }
 
     protected override void Restart()
     {
         base.Restart();
-        elapesTime = 0f;
+        elapsedTime = 0f;
         isVictory = false;
         redRect.anchoredPosition = pos_red;
         greenRect.anchoredPosition = pos_green;

@@ -17,7 +17,7 @@ public class Level2 : LevelBase
 
     public RectTransform fail_zone;
 
-    Vector2 player_star_pos;
+    Vector2 player_start_pos;
     Vector2 target_start_pos;
     private bool isPlayerDragging;
     private bool isChampionDragging;
@@ -29,7 +29,7 @@ public class Level2 : LevelBase
         player = transform.Find("player").GetComponent<RectTransform>();
         target = transform.Find("target").GetComponent<RectTransform>();
 
-        player_star_pos = player.anchoredPosition;
+        player_start_pos = player.anchoredPosition;
         target_start_pos = target.anchoredPosition;
 
 
@@ -50,7 +50,7 @@ public class Level2 : LevelBase
     protected override void Restart()
     {
         base.Restart();
-        player.anchoredPosition = player_star_pos;
+        player.anchoredPosition = player_start_pos;
         target.anchoredPosition = target_start_pos;
     }
 

@@ -8,7 +8,7 @@ public class Level20 : LevelBase {
     private bool isShake;
     int player = 2;
     private int shakeCount;
-    private Vector3 m_detalAcceleration;
+    private Vector3 m_deltaAcceleration;
     private Vector3 m_oldAcceleration;
     private Vector3 m_newAcceleration;
     private float m_checkValue = 0.7f;
@@ -68,9 +68,9 @@ public class Level20 : LevelBase {
     {
 
         m_newAcceleration = Input.acceleration;
-        m_detalAcceleration = m_newAcceleration - m_oldAcceleration;
+        m_deltaAcceleration = m_newAcceleration - m_oldAcceleration;
         m_oldAcceleration = m_newAcceleration;
-        if (m_detalAcceleration.x > m_checkValue || m_detalAcceleration.y > m_checkValue || m_detalAcceleration.z > m_checkValue)
+        if (m_deltaAcceleration.x > m_checkValue || m_deltaAcceleration.y > m_checkValue || m_deltaAcceleration.z > m_checkValue)
         {
             shakeCount++;
         }

@@ -4,14 +4,14 @@ using UnityEngine.EventSystems;
 public class JoystickController : MonoBehaviour, IDragHandler, IEndDragHandler
 {
     public float maxDragDistance = 50f;
-    public bool isTaping { get; private set; }
+    public bool isTapping { get; private set; }
 
     private Vector3 direction;
 
     // Use this for initialization
     void Start()
     {
-        isTaping = false;
+        isTapping = false;
     }
 
     // Update is called once per frame
@@ -22,7 +22,7 @@ public class JoystickController : MonoBehaviour, IDragHandler, IEndDragHandler
 
     public void OnDrag(PointerEventData eventData)
     {
-        isTaping = true;
+        isTapping = true;
         transform.position = Input.mousePosition;
         if (Vector3.Distance(Vector3.zero, transform.localPosition) > maxDragDistance)
         {
@@ -33,7 +33,7 @@ public class JoystickController : MonoBehaviour, IDragHandler, IEndDragHandler
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        isTaping = false;
+        isTapping = false;
         transform.localPosition = Vector3.zero;
     }
 }

@@ -4,7 +4,7 @@ public class AutoScale : MonoBehaviour {
     public float startScale=3f, endScale=1f, animTime = 0.4f;
 
     private float currentScale, leftTime, speed;
-    private Vector3 currentScaleVetor;
+    private Vector3 currentScaleVector;
 	// Use this for initialization
 	void Start () {
         StartAutoScale();
@@ -13,9 +13,9 @@ public class AutoScale : MonoBehaviour {
     public void StartAutoScale()
     {
         currentScale = startScale;
-        currentScaleVetor.x = 1f;
-        currentScaleVetor.y = 1f;
-        transform.SafeSetScale(currentScaleVetor);
+        currentScaleVector.x = 1f;
+        currentScaleVector.y = 1f;
+        transform.SafeSetScale(currentScaleVector);
         speed = (endScale - startScale) / animTime;
         leftTime = animTime;
         if (!GameManager.Instance.isGameRunning)
@@ -31,9 +31,9 @@ public class AutoScale : MonoBehaviour {
         if (leftTime > 0)
         {
             currentScale += speed * Time.deltaTime;
-            currentScaleVetor.x = currentScale;
-            currentScaleVetor.y = currentScale;
-            transform.SafeSetScale(currentScaleVetor);
+            currentScaleVector.x = currentScale;
+            currentScaleVector.y = currentScale;
+            transform.SafeSetScale(currentScaleVector);
             leftTime -= Time.deltaTime;
         }
 	}

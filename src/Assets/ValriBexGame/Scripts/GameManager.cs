@@ -249,7 +249,7 @@ public class GameManager : MonoBehaviour
 
     public void NtfRewardAdsClosed(object[] objs)
     {
-        if (SaveLoadManager.hasNoAds() || PlayerInfo.Instance.CheckContineLevel())
+        if (SaveLoadManager.hasNoAds() || PlayerInfo.Instance.CheckContinueLevel())
         {
             UIManager.ins.Close<UI_Defeat>();
             GameEvent.Dispatch(eEventName.RestartGame);

@@ -16,7 +16,7 @@ public class ZeusSDK
     public const string SWITCH_ABOUT_US = "kefu";
     public const string SWITCH_QQ_GROUP = "qqgroup";
     public const string SWITCH_WECHAT = "wechat";
-    public const string SWITCH_SHAER = "share";
+    public const string SWITCH_SHARE = "share";
     public const string SWITCH_PURCHASE = "pay_estimate";
     public const string SWITCH_NO_ADS = "removead";
     public const string SWITCH_REWARD_ADS = "incentive_ad";
@@ -690,7 +690,7 @@ public class ZeusSDK
         }
         using (AndroidJavaClass jc = new AndroidJavaClass(JAVA_WECHAT_SDK_CLASS))
         {
-            jc.CallStatic(SWITCH_SHAER, url);
+            jc.CallStatic(SWITCH_SHARE, url);
         }
     }
 

@@ -10,7 +10,7 @@ public class Level14 : LevelBase
 
     Text txt_oldRed0, txt_oldRed1, txt_oldBlack0, txt_oldBlack1;
     int shakeCount;
-    Vector3 m_detalAcceleration;
+    Vector3 m_deltaAcceleration;
     Vector3 m_oldAcceleration;
     private Vector3 m_newAcceleration;            //加速度
 
@@ -119,9 +119,9 @@ public class Level14 : LevelBase
     void CheckVibrate()
     {
         m_newAcceleration = Input.acceleration;
-        m_detalAcceleration = m_newAcceleration - m_oldAcceleration;
+        m_deltaAcceleration = m_newAcceleration - m_oldAcceleration;
         m_oldAcceleration = m_newAcceleration;
-        if (m_detalAcceleration.x > m_checkValue || m_detalAcceleration.y > m_checkValue || m_detalAcceleration.z > m_checkValue)
+        if (m_deltaAcceleration.x > m_checkValue || m_deltaAcceleration.y > m_checkValue || m_deltaAcceleration.z > m_checkValue)
         {
             shakeCount++;
         }

@@ -117,7 +117,7 @@ public class Level29 : LevelBase
         slider.value += Time.deltaTime * m_CurrentSpeed;
         if (m_JoystickController != null)
         {
-            if (m_JoystickController.isTaping == true)
+            if (m_JoystickController.isTapping == true)
             {
                 if (m_fTapJoystickStartTime == 0)
                 {
