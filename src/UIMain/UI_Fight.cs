@@ -42,12 +42,10 @@ public class UI_Fight : UI_Base
     {
         base.OnOpen(null);
 
-        var panel = base.transform;
-
-        txt_LevelName = panel.Find("top/root/Level/Text").GetComponent<FText>();
+        txt_LevelName = transform.Find("top/root/Level/Text").GetComponent<FText>();
         txt_LevelName.text = string.Format(Localization.Instance.Get("level_name"),  GameManager.Instance.CurrentLevel);
 
-        var button = base.transform.Find("top/btn_tip").GetComponent<Button>();
+        var button = transform.Find("top/btn_tip").GetComponent<Button>();
         if (button != null)
         {
             btn_tip = button.gameObject;
@@ -55,7 +53,7 @@ public class UI_Fight : UI_Base
             m_Btns.Add(button);
         }
 
-        button = base.transform.Find("top/btn_tip1").GetComponent<Button>();
+        button = transform.Find("top/btn_tip1").GetComponent<Button>();
         if (button != null)
         {
             btn_tip1 = button.gameObject;
@@ -63,7 +61,7 @@ public class UI_Fight : UI_Base
             m_Btns.Add(button);
         }
 
-        button = base.transform.Find("top/btn_sound").GetComponent<Button>();
+        button = transform.Find("top/btn_sound").GetComponent<Button>();
         if (button != null)
         {
             flag_sound = button.gameObject.transform.Find("disable").gameObject;
@@ -73,7 +71,7 @@ public class UI_Fight : UI_Base
             m_Btns.Add(button);
         }
 
-        button = panel.Find("top/root/btn_skip").GetComponent<Button>();
+        button = transform.Find("top/root/btn_skip").GetComponent<Button>();
         if (button != null)
         {
             btn_skip = button.gameObject;
@@ -81,7 +79,7 @@ public class UI_Fight : UI_Base
             m_Btns.Add(button);
         }
 
-        button = base.transform.Find("top/Home").GetComponent<Button>();
+        button = transform.Find("top/Home").GetComponent<Button>();
         if (button != null)
         {
             button.onClick.AddListener(OnClickHomeBtn);

@@ -26,7 +26,7 @@ public class GameEvent
     //添加事件
     private void AddEvent(Enum type, GameEventHandler handler, bool isUseOnce = false)
     {
-        if ((mEventDic.ContainsKey(type) ? mEventDic[type] : null )== null)
+        if (!mEventDic.ContainsKey(type))
         {
             mEventDic[type] = new List<GameEventHandler>();
         }
