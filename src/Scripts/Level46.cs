@@ -90,14 +90,14 @@ public class Level46 : LevelBase
 
         float levelMax = 0;
         float[] waveData = new float[128];
-        int micPosition = Microphone.GetPosition(device) - 128 + 1;
+        int micPosition = Microphone.GetPosition(device) - waveData.Length + 1;
         if (micPosition < 0)
         {
             return 0;
         }
         m_RecordClip.GetData(waveData, micPosition);
 
-        for (int i = 0; i < 128; ++i)
+        for (int i = 0; i < waveData.Length; ++i)
         {
             float wavePeak = waveData[i];
             if (levelMax < wavePeak)

@@ -34,7 +34,7 @@ public class Level1 : LevelBase {
     public float scale_speed = 2.0f;
 
     bool is_first_step_done = false;
-    int game_state = 0;
+    int game_state = STATE_NORMAL;
     protected override void Start()
     {
         fireImage = transform.Find("fire").GetComponent<Image>();

@@ -78,7 +78,7 @@ public class Level38 : LevelBase
             if (curPos < 0) return 0f;
             float[] waveData = new float[128];
             m_RecordClip.GetData(waveData, curPos);
-            for (int i = 0; i < 128; i++)
+            for (int i = 0; i < waveData.Length; i++)
             {
                 var wavePeak = waveData[i];
 

@@ -105,7 +105,7 @@ public class Level41 : LevelBase
             return 0f;
         float[] waveData = new float[128];
         m_RecordClip.GetData(waveData, curPos);
-        for (int i = 0; i < 128; i++)
+        for (int i = 0; i < waveData.Length; i++)
         {
             var wavePeak = waveData[i];
 

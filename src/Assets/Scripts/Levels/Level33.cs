@@ -135,12 +135,12 @@ public class Level33 : LevelBase {
         float[] samples = new float[128]; //音频的采样点数
         int vPos;
         //得到麦克风当前的读取位置 
-        vPos = (Microphone.GetPosition(device) - 128) + 1; //麦克风数据处理
+        vPos = (Microphone.GetPosition(device) - samples.Length) + 1; //麦克风数据处理
         if (vPos < 0) {
             return 0;
         }
         m_RecordClip.GetData(samples, vPos );
-        for (int i = 0; i < 128; ++i) {
+        for (int i = 0; i < samples.Length; ++i) {
             float level = samples[i];
             if (maxLevel < level) {
                 maxLevel = level;
