@@ -36,9 +36,7 @@ public class Level30 : LevelBase
 
         for (int i = 0; i < m_Badminton.Count; ++i)
         {
-            m_Badminton[i].initialPos = new Vector2(
-                        m_Badminton[i].rect.anchoredPosition.x,
-                        m_Badminton[i].rect.anchoredPosition.y);
+            m_Badminton[i].initialPos = m_Badminton[i].rect.anchoredPosition;
 
             el = EventTriggerListener.Get(m_Badminton[i].rect.gameObject);
             RectTransform rect = m_Badminton[i].rect;
@@ -52,9 +50,7 @@ public class Level30 : LevelBase
 
         if (m_HideBadminton != null)
         {
-            m_HideBadminton.initialPos = new Vector2(
-                        m_HideBadminton.rect.anchoredPosition.x,
-                        m_HideBadminton.rect.anchoredPosition.y);
+            m_HideBadminton.initialPos = m_HideBadminton.rect.anchoredPosition;
 
             el = EventTriggerListener.Get(m_HideBadminton.rect.gameObject);
             if (el != null)
