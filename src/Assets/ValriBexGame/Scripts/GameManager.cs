@@ -205,8 +205,7 @@ public class GameManager : MonoBehaviour
     public void SkipLevel()
     {
         string section = string.Format("level_{0}",m_CurrentLevel);
-        string event_type = Submit.EVENT_SKIP_LEVEL;
-        Submit.SubmitCustomCalcu(Submit.EVENT_SEE_TIP_DETAIL, section, event_type, 1);
+        Submit.SubmitCustomCalcu(Submit.EVENT_SEE_TIP_DETAIL, section, Submit.EVENT_SKIP_LEVEL, 1);
 
         OnLevelSuccess(true);
         LoadNextLevel();
